@@ -1,0 +1,10 @@
+namespace TelbeRel.Classes
+{
+    /// <summary>
+    /// Row model for the assign-site list.
+    /// </summary>
+    class AssignSiteItems
+    {
+        public string Heading { get; set; }
+    }
+}

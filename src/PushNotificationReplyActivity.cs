@@ -1,0 +1,119 @@
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Widget;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using TelbeRel.Classes;
+
+namespace TelbeRel
+{
+    /// <summary>
+    /// Opened through this custom action, typically from a push notification, with the message text
+    /// passed in the "MessageText" extra.
+    /// </summary>
+    [IntentFilter(new[] { ".Activities.PushNotificationReplyActivity" }, Categories = new[] { Intent.CategoryDefault })]
+    [Activity(NoHistory = true, Label = "@string/app_name")]
+    public class PushNotificationReplyActivity : Activity
+	{
+		TextView txtNotification;
+		EditText txtReply;
+		ProgressBar pbLoader;
+		Button btnSubmit;
+		protected override void OnCreate(Bundle savedInstanceState)
+		{
+			base.OnCreate(savedInstanceState);
+
+			SetContentView(Resource.Layout.pushnotificationdetailreply_layout);
+
+			// This only warns. Without a site the reply still goes out, with whatever siteID is
+			// stored.
+			if (string.IsNullOrEmpty(Utility.GetPreferences("siteName")))
+			{
+				Toast.MakeText(this, "Please clock-in first to continue!", ToastLength.Short).Show();
+			}
+			txtNotification = this.FindViewById<TextView>(Resource.Id.txtNotification);
+			txtReply = this.FindViewById<EditText>(Resource.Id.txtReply);
+			pbLoader = (ProgressBar)FindViewById(Resource.Id.pbLoader);
+			btnSubmit = (Button)FindViewById(Resource.Id.btnSubmit);
+			btnSubmit.Click += BtnSubmit_Click;
+
+			if (Intent.HasExtra("MessageText"))
+			{
+				try
+				{
+					var messageText = Intent.GetStringExtra("MessageText");
+					if (messageText != null)
+					{
+						txtNotification.Text = messageText;
+					}						
+				}
+				catch (Exception ex)
+				{
+					Toast.MakeText(this, ex.ToString(), ToastLength.Short).Show();
+				}
+			}
+
+		}
+
+		private bool Validate()
+		{
+			if (string.IsNullOrEmpty(txtReply.Text))
+			{
+				Toast.MakeText(this, "Please enter a valid reply!", ToastLength.Short).Show();
+				return false;
+			}
+			return true;
+		}
+
+		private void BtnSubmit_Click(object sender, EventArgs e)
+		{
+			try
+			{
+				if (!Validate())
+					return;
+
+				// The network call runs off the UI thread. Exceptions thrown inside this task are
+				// not caught by the catch below, which only covers failures before the task
+				// starts.
+				var t = System.Threading.Tasks.Task.Run(() =>
+				{
+					RunOnUiThread(() =>
+					{
+						pbLoader.Visibility = Android.Views.ViewStates.Visible;
+						btnSubmit.Visibility = Android.Views.ViewStates.Gone;
+					});
+					Dictionary<string, string> data = new Dictionary<string, string>();
+
+					// txtReply.Text is read from the worker thread. Validate has already rejected
+					// an empty reply, but a reply of only spaces is still sent as an empty string.
+					data["message"] = txtReply.Text.Trim();
+					data["site_id"] = Utility.GetPreferences("siteID");
+					data["guard_id"] = Utility.GetPreferences("guardID");
+
+					string URL = Utility.GetPreferences("wsURL") + "save_push_notification_reply";
+					string result = Utility.RunWS(URL, data);
+					// The parsed response is never checked. Any reply that parses counts as
+					// success and returns the user to the dashboard.
+					JObject resultData = JsonConvert.DeserializeObject<JObject>(result);
+					RunOnUiThread(() =>
+					{
+						pbLoader.Visibility = Android.Views.ViewStates.Gone;
+						Toast.MakeText(this, "Reply saved successfully", ToastLength.Short).Show();
+						StartActivity(typeof(DashboardActivity));
+				
+					});
+				});
+
+			}
+			catch (Exception ex)
+			{
+				Toast.MakeText(this, ex.ToString(), ToastLength.Short).Show();
+				pbLoader.Visibility = Android.Views.ViewStates.Gone;
+				btnSubmit.Visibility = Android.Views.ViewStates.Visible;
+			}
+		}
+	}
+}
