@@ -2,6 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Widget;
 using System;
+using Environment = System.Environment;
 
 namespace TelbeRel
 {

@@ -183,13 +183,13 @@ namespace TelbeRel
                 txtPassword.Visibility = Android.Views.ViewStates.Visible;
                 lblReenterPin.Visibility = Android.Views.ViewStates.Visible;
 
-                if (!string.IsNullOrEmpty(Utility.GetPreferences("guardUsername")))
+                if (!string.IsNullOrEmpty(Utility.GetPreferences("supervisorUsername")))
                 {
-                    txtUsername.Text = Utility.GetPreferences("guardUsername");
+                    txtUsername.Text = Utility.GetPreferences("supervisorUsername");
                 }
-                if (!string.IsNullOrEmpty(Utility.GetPreferences("guardPassword")))
+                if (!string.IsNullOrEmpty(Utility.GetPreferences("supervisorPassword")))
                 {
-                    txtPassword.Text = Utility.GetPreferences("guardPassword");
+                    txtPassword.Text = Utility.GetPreferences("supervisorPassword");
                 }
             }
         }

@@ -91,7 +91,7 @@ namespace TelbeRel
 					// an empty reply, but a reply of only spaces is still sent as an empty string.
 					data["message"] = txtReply.Text.Trim();
 					data["site_id"] = Utility.GetPreferences("siteID");
-					data["guard_id"] = Utility.GetPreferences("guardID");
+					data["guard_id"] = Utility.GetPreferences("supervisorID");
 
 					string URL = Utility.GetPreferences("wsURL") + "save_push_notification_reply";
 					string result = Utility.RunWS(URL, data);

@@ -36,7 +36,7 @@ namespace TelbeRel
 {
     class Utility
     {
-        public static string PROJECT_URL = "https://platform.example/app/api/";
+        public static string PROJECT_URL = System.Environment.GetEnvironmentVariable("PROJECT_URL") ?? "https://platform.example/app/api/";
         public static string PROJECT_LOGO_URL = "https://www.platform.example/assets/img/projects/";
 
         public static readonly int NOTIFICATION_ID = 1000;
@@ -49,6 +49,7 @@ namespace TelbeRel
         public const long GEOFENCE_EXPIRATION_IN_MILLISECONDS = GEOFENCE_EXPIRATION_IN_HOURS * 60 * 60 * 1000;
         public const float GEOFENCE_RADIUS_IN_METERS = 100;
         public const string ANDROID_OS = "2";
+        public const int REQUEST_PERMISSIONS_REQUEST_CODE = 34;
         public static int Total_Scanned = 0;
         public static int Scanned_Count = 0;
         public static double lat1 = 0;

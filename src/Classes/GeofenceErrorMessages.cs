@@ -44,7 +44,7 @@ namespace TelbeRel.Classes
 
                 case GeofenceStatusCodes.GeofenceTooManyPendingIntents:
                     // You have provided too many PendingIntents to the addGeofences() call.
-                    return mResources.GetString(Resource.String.geofence_too_many_pending_itents);
+                    return mResources.GetString(Resource.String.geofence_too_many_pending_intents);
 
                 default:
                     return mResources.GetString(Resource.String.unknown_geofence_error);

@@ -120,13 +120,13 @@ namespace TelbeRel.Classes
 
         /// <summary>
         /// Posts guard, site, transition and coordinates to location_change in the background.
-        /// Nothing is sent when guardID is empty.
+        /// Nothing is sent when supervisorID is empty.
         /// </summary>
         private void UploadData(int geofenceTransition, Android.Locations.Location location)
         {
             try
             {
-                var userId = Utility.GetPreferences("guardID");
+                var userId = Utility.GetPreferences("supervisorID");
                 var siteId = Utility.GetPreferences("siteID");
 
                 if (!string.IsNullOrEmpty(userId))
@@ -183,13 +183,13 @@ namespace TelbeRel.Classes
         private void SendNotification(string notificationDetails)
         {
             // Get an instance of the Notification manager
-            var notificationIntent = new Intent(ApplicationContext, typeof(MainActivity));
+            var notificationIntent = new Intent(ApplicationContext, typeof(LoginActivity));
 
             // Construct a task stack.
             var stackBuilder = AndroidX.Core.App.TaskStackBuilder.Create(this);
 
             // Add the main Activity to the task stack as the parent.
-            stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(MainActivity)));
+            stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(LoginActivity)));
 
             // Push the content Intent onto the stack.
             stackBuilder.AddNextIntent(notificationIntent);
