@@ -50,17 +50,19 @@ namespace TelbeRel
 
         private void BtnSubmitReport_Click(object sender, EventArgs e)
         {
-            if (SystemClock.ElapsedRealtime() - LastButtonClickTime < 2000)
-            {
-                return;
-            }
-            LastButtonClickTime = SystemClock.ElapsedRealtime();
-
             if (string.IsNullOrWhiteSpace(txtReport.Text))
             {
                 Toast.MakeText(this, "Please enter your report", ToastLength.Short).Show();
                 return;
             }
+
+            // Only an accepted tap starts the 2-second window, so a refused empty report does not
+            // block the next try.
+            if (SystemClock.ElapsedRealtime() - LastButtonClickTime < 2000)
+            {
+                return;
+            }
+            LastButtonClickTime = SystemClock.ElapsedRealtime();
 
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             parameters["guard_id"] = Utility.GetPreferences("supervisorID");

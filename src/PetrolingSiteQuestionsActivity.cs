@@ -170,12 +170,6 @@ namespace TelbeRel
         /// </summary>
         private void BtnSubmit_Click(object sender, EventArgs e)
         {
-            if (SystemClock.ElapsedRealtime() - LastButtonClickTime < 2000)
-            {
-                return;
-            }
-            LastButtonClickTime = SystemClock.ElapsedRealtime();
-
             foreach (EditText box in answerBoxes)
             {
                 if (string.IsNullOrWhiteSpace(box.Text))
@@ -184,6 +178,13 @@ namespace TelbeRel
                     return;
                 }
             }
+
+            // Only an accepted tap starts the 2-second window.
+            if (SystemClock.ElapsedRealtime() - LastButtonClickTime < 2000)
+            {
+                return;
+            }
+            LastButtonClickTime = SystemClock.ElapsedRealtime();
 
             List<string> pictures = new List<string>();
             foreach (string name in new[] { Utility.picture1Name, Utility.picture2Name, Utility.picture3Name, Utility.picture4Name })

@@ -519,199 +519,268 @@ namespace TelbeRel {
 			public const int btn_done = 2131230721;
 			
 			// aapt resource value: 0x7f080002
-			public const int btnAttendance = 2131230722;
+			public const int btnAction = 2131230722;
 			
 			// aapt resource value: 0x7f080003
-			public const int btnClose = 2131230723;
+			public const int btnAddInfraction = 2131230723;
 			
 			// aapt resource value: 0x7f080004
-			public const int btnDone = 2131230724;
+			public const int btnAssignSite = 2131230724;
 			
 			// aapt resource value: 0x7f080005
-			public const int btnLayout = 2131230725;
+			public const int btnAttachPictures = 2131230725;
 			
 			// aapt resource value: 0x7f080006
-			public const int btnLocationAttendance = 2131230726;
+			public const int btnAttendance = 2131230726;
 			
 			// aapt resource value: 0x7f080007
-			public const int btnLogout = 2131230727;
+			public const int btnBackToMain = 2131230727;
 			
 			// aapt resource value: 0x7f080008
-			public const int btnPetrolingSchedule = 2131230728;
+			public const int btnClockIn = 2131230728;
 			
 			// aapt resource value: 0x7f080009
-			public const int btnPicture1 = 2131230729;
+			public const int btnClockOut = 2131230729;
 			
 			// aapt resource value: 0x7f08000a
-			public const int btnPicture2 = 2131230730;
+			public const int btnClose = 2131230730;
 			
 			// aapt resource value: 0x7f08000b
-			public const int btnPicture3 = 2131230731;
+			public const int btnDone = 2131230731;
 			
 			// aapt resource value: 0x7f08000c
-			public const int btnPicture4 = 2131230732;
+			public const int btnLayout = 2131230732;
 			
 			// aapt resource value: 0x7f08000d
-			public const int btnsign = 2131230733;
+			public const int btnLocationAttendance = 2131230733;
 			
 			// aapt resource value: 0x7f08000e
-			public const int btnSiteAssign = 2131230734;
+			public const int btnLogout = 2131230734;
 			
 			// aapt resource value: 0x7f08000f
-			public const int btnSOS = 2131230735;
+			public const int btnPetrolingSchedule = 2131230735;
 			
 			// aapt resource value: 0x7f080010
-			public const int btnSubmit = 2131230736;
+			public const int btnPicture1 = 2131230736;
 			
 			// aapt resource value: 0x7f080011
-			public const int btnWriteNFC = 2131230737;
+			public const int btnPicture2 = 2131230737;
 			
 			// aapt resource value: 0x7f080012
-			public const int button_delete_infraction = 2131230738;
+			public const int btnPicture3 = 2131230738;
 			
 			// aapt resource value: 0x7f080013
-			public const int button_edit_infraction = 2131230739;
+			public const int btnPicture4 = 2131230739;
 			
 			// aapt resource value: 0x7f080014
-			public const int buttonSMSCheck = 2131230740;
+			public const int btnReOrder = 2131230740;
 			
 			// aapt resource value: 0x7f080015
-			public const int dragHandle = 2131230741;
+			public const int btnsign = 2131230741;
 			
 			// aapt resource value: 0x7f080016
-			public const int imgGreenTick = 2131230742;
+			public const int btnSign = 2131230742;
 			
 			// aapt resource value: 0x7f080017
-			public const int imgRedTick = 2131230743;
+			public const int btnSiteAssign = 2131230743;
 			
 			// aapt resource value: 0x7f080018
-			public const int imgView1 = 2131230744;
+			public const int btnSOS = 2131230744;
 			
 			// aapt resource value: 0x7f080019
-			public const int imgView2 = 2131230745;
+			public const int btnSubmit = 2131230745;
 			
 			// aapt resource value: 0x7f08001a
-			public const int imgView3 = 2131230746;
+			public const int btnSubmitReport = 2131230746;
 			
 			// aapt resource value: 0x7f08001b
-			public const int imgView4 = 2131230747;
+			public const int btnWriteNFC = 2131230747;
 			
 			// aapt resource value: 0x7f08001c
-			public const int imgViewLogo = 2131230748;
+			public const int button_delete_infraction = 2131230748;
 			
 			// aapt resource value: 0x7f08001d
-			public const int infraction_date = 2131230749;
+			public const int button_edit_infraction = 2131230749;
 			
 			// aapt resource value: 0x7f08001e
-			public const int infraction_heading = 2131230750;
+			public const int buttonSMSCheck = 2131230750;
 			
 			// aapt resource value: 0x7f08001f
-			public const int infraction_text = 2131230751;
+			public const int dragHandle = 2131230751;
 			
 			// aapt resource value: 0x7f080020
-			public const int lblLabel = 2131230752;
+			public const int imgGreenTick = 2131230752;
 			
 			// aapt resource value: 0x7f080021
-			public const int lblLoading = 2131230753;
+			public const int imgRedTick = 2131230753;
 			
 			// aapt resource value: 0x7f080022
-			public const int lblMessage = 2131230754;
+			public const int imgView1 = 2131230754;
 			
 			// aapt resource value: 0x7f080023
-			public const int lblReenterPin = 2131230755;
+			public const int imgView2 = 2131230755;
 			
 			// aapt resource value: 0x7f080024
-			public const int lblResult = 2131230756;
+			public const int imgView3 = 2131230756;
 			
 			// aapt resource value: 0x7f080025
-			public const int lblSiteName = 2131230757;
+			public const int imgView4 = 2131230757;
 			
 			// aapt resource value: 0x7f080026
-			public const int linearLayout3 = 2131230758;
+			public const int imgViewLogo = 2131230758;
 			
 			// aapt resource value: 0x7f080027
-			public const int lineatLayoutReorder = 2131230759;
+			public const int infraction_date = 2131230759;
 			
 			// aapt resource value: 0x7f080028
-			public const int lstsites = 2131230760;
+			public const int infraction_heading = 2131230760;
 			
 			// aapt resource value: 0x7f080029
-			public const int pbLoader = 2131230761;
+			public const int infraction_text = 2131230761;
 			
 			// aapt resource value: 0x7f08002a
-			public const int pbloader = 2131230762;
+			public const int lblClockStatus = 2131230762;
 			
 			// aapt resource value: 0x7f08002b
-			public const int pbLoading = 2131230763;
+			public const int lblLabel = 2131230763;
 			
 			// aapt resource value: 0x7f08002c
-			public const int progress = 2131230764;
+			public const int lblLoading = 2131230764;
 			
 			// aapt resource value: 0x7f08002d
-			public const int progressbar = 2131230765;
+			public const int lblLocationDetails = 2131230765;
 			
 			// aapt resource value: 0x7f08002e
-			public const int progressbar_loading = 2131230766;
+			public const int lblLocationName = 2131230766;
 			
 			// aapt resource value: 0x7f08002f
-			public const int progressBarHolder = 2131230767;
+			public const int lblMessage = 2131230767;
 			
 			// aapt resource value: 0x7f080030
-			public const int resourceReorderRecyclerView = 2131230768;
+			public const int lblReenterPin = 2131230768;
 			
 			// aapt resource value: 0x7f080031
-			public const int sItemGuardName = 2131230769;
+			public const int lblResult = 2131230769;
 			
 			// aapt resource value: 0x7f080032
-			public const int textViewReorderName = 2131230770;
+			public const int lblScanHint = 2131230770;
 			
 			// aapt resource value: 0x7f080033
-			public const int tw_waiting = 2131230771;
+			public const int lblSiteName = 2131230771;
 			
 			// aapt resource value: 0x7f080034
-			public const int txtAttendance = 2131230772;
+			public const int lblTapTag = 2131230772;
 			
 			// aapt resource value: 0x7f080035
-			public const int txtComents = 2131230773;
+			public const int linearLayout3 = 2131230773;
 			
 			// aapt resource value: 0x7f080036
-			public const int txtDistance = 2131230774;
+			public const int lineatLayoutReorder = 2131230774;
 			
 			// aapt resource value: 0x7f080037
-			public const int txtInfraction = 2131230775;
+			public const int lstInfractions = 2131230775;
 			
 			// aapt resource value: 0x7f080038
-			public const int txtLocationAttendance = 2131230776;
+			public const int lstPatrolSites = 2131230776;
 			
 			// aapt resource value: 0x7f080039
-			public const int txtLogout = 2131230777;
+			public const int lstsites = 2131230777;
 			
 			// aapt resource value: 0x7f08003a
-			public const int txtNotification = 2131230778;
+			public const int menuComplain = 2131230778;
 			
 			// aapt resource value: 0x7f08003b
-			public const int txtPassword = 2131230779;
+			public const int menuGuardTour = 2131230779;
 			
 			// aapt resource value: 0x7f08003c
-			public const int txtPetrolingSchedule = 2131230780;
+			public const int pbLoader = 2131230780;
 			
 			// aapt resource value: 0x7f08003d
-			public const int txtPin = 2131230781;
+			public const int pbloader = 2131230781;
 			
 			// aapt resource value: 0x7f08003e
-			public const int txtReply = 2131230782;
+			public const int pbLoading = 2131230782;
 			
 			// aapt resource value: 0x7f08003f
-			public const int txtSos = 2131230783;
+			public const int progress = 2131230783;
 			
 			// aapt resource value: 0x7f080040
-			public const int txtUsername = 2131230784;
+			public const int progressbar = 2131230784;
 			
 			// aapt resource value: 0x7f080041
-			public const int txtWriteNFC = 2131230785;
+			public const int progressbar_loading = 2131230785;
 			
 			// aapt resource value: 0x7f080042
-			public const int user_siteName = 2131230786;
+			public const int progressBarHolder = 2131230786;
+			
+			// aapt resource value: 0x7f080043
+			public const int questionsLayout = 2131230787;
+			
+			// aapt resource value: 0x7f080044
+			public const int resourceReorderRecyclerView = 2131230788;
+			
+			// aapt resource value: 0x7f080045
+			public const int sItemGuardName = 2131230789;
+			
+			// aapt resource value: 0x7f080046
+			public const int textViewReorderName = 2131230790;
+			
+			// aapt resource value: 0x7f080047
+			public const int tw_waiting = 2131230791;
+			
+			// aapt resource value: 0x7f080048
+			public const int txtAgreement = 2131230792;
+			
+			// aapt resource value: 0x7f080049
+			public const int txtAttendance = 2131230793;
+			
+			// aapt resource value: 0x7f08004a
+			public const int txtComents = 2131230794;
+			
+			// aapt resource value: 0x7f08004b
+			public const int txtDistance = 2131230795;
+			
+			// aapt resource value: 0x7f08004c
+			public const int txtInfraction = 2131230796;
+			
+			// aapt resource value: 0x7f08004d
+			public const int txtLocationAttendance = 2131230797;
+			
+			// aapt resource value: 0x7f08004e
+			public const int txtLogout = 2131230798;
+			
+			// aapt resource value: 0x7f08004f
+			public const int txtNotification = 2131230799;
+			
+			// aapt resource value: 0x7f080050
+			public const int txtPassword = 2131230800;
+			
+			// aapt resource value: 0x7f080051
+			public const int txtPetrolingSchedule = 2131230801;
+			
+			// aapt resource value: 0x7f080052
+			public const int txtPin = 2131230802;
+			
+			// aapt resource value: 0x7f080053
+			public const int txtReply = 2131230803;
+			
+			// aapt resource value: 0x7f080054
+			public const int txtReport = 2131230804;
+			
+			// aapt resource value: 0x7f080055
+			public const int txtSignature = 2131230805;
+			
+			// aapt resource value: 0x7f080056
+			public const int txtSos = 2131230806;
+			
+			// aapt resource value: 0x7f080057
+			public const int txtUsername = 2131230807;
+			
+			// aapt resource value: 0x7f080058
+			public const int txtWriteNFC = 2131230808;
+			
+			// aapt resource value: 0x7f080059
+			public const int user_siteName = 2131230809;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -724,43 +793,76 @@ namespace TelbeRel {
 		public partial class Layout {
 			
 			// aapt resource value: 0x7f0a0000
-			public const int activity_assignsite = 2131361792;
+			public const int activity_addreport = 2131361792;
 			
 			// aapt resource value: 0x7f0a0001
-			public const int activity_checkoutsite = 2131361793;
+			public const int activity_assignsite = 2131361793;
 			
 			// aapt resource value: 0x7f0a0002
-			public const int activity_login = 2131361794;
+			public const int activity_checkoutsite = 2131361794;
 			
 			// aapt resource value: 0x7f0a0003
-			public const int AddInfractionActivity = 2131361795;
+			public const int activity_infractionlist = 2131361795;
 			
 			// aapt resource value: 0x7f0a0004
-			public const int assignsitelist_card = 2131361796;
+			public const int activity_login = 2131361796;
 			
 			// aapt resource value: 0x7f0a0005
-			public const int Dashboard = 2131361797;
+			public const int activity_petroleumsites = 2131361797;
 			
 			// aapt resource value: 0x7f0a0006
-			public const int DashboardGuardTour = 2131361798;
+			public const int activity_petrolingsitequestions = 2131361798;
 			
 			// aapt resource value: 0x7f0a0007
-			public const int Debug = 2131361799;
+			public const int activity_supervisoragreement = 2131361799;
 			
 			// aapt resource value: 0x7f0a0008
-			public const int DisplayGuardTourTag = 2131361800;
+			public const int AddInfractionActivity = 2131361800;
 			
 			// aapt resource value: 0x7f0a0009
-			public const int Infractionlist = 2131361801;
+			public const int assignsitelist_card = 2131361801;
 			
 			// aapt resource value: 0x7f0a000a
-			public const int pushnotificationdetailreply_layout = 2131361802;
+			public const int Dashboard = 2131361802;
 			
 			// aapt resource value: 0x7f0a000b
-			public const int reorder_activity = 2131361803;
+			public const int DashboardGuardTour = 2131361803;
 			
 			// aapt resource value: 0x7f0a000c
-			public const int uploadpictures_activity = 2131361804;
+			public const int Debug = 2131361804;
+			
+			// aapt resource value: 0x7f0a000d
+			public const int DisplayGuardTourTag = 2131361805;
+			
+			// aapt resource value: 0x7f0a000e
+			public const int GuardTourTagScan = 2131361806;
+			
+			// aapt resource value: 0x7f0a000f
+			public const int Infractionlist = 2131361807;
+			
+			// aapt resource value: 0x7f0a0010
+			public const int Mileage = 2131361808;
+			
+			// aapt resource value: 0x7f0a0011
+			public const int NFCWriteOptions = 2131361809;
+			
+			// aapt resource value: 0x7f0a0012
+			public const int pushnotificationdetailreply_layout = 2131361810;
+			
+			// aapt resource value: 0x7f0a0013
+			public const int reorder_activity = 2131361811;
+			
+			// aapt resource value: 0x7f0a0014
+			public const int reorder_item = 2131361812;
+			
+			// aapt resource value: 0x7f0a0015
+			public const int Settings = 2131361813;
+			
+			// aapt resource value: 0x7f0a0016
+			public const int sitelist_card = 2131361814;
+			
+			// aapt resource value: 0x7f0a0017
+			public const int uploadpictures_activity = 2131361815;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -158,7 +158,7 @@ namespace Stubs
             {
                 Thread.Sleep(50);
                 if (httpInFlight > 0 || queue.Count > 0) { Touch(); continue; }
-                if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)).TotalMilliseconds > 300) return;
+                if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)).TotalMilliseconds > 500) return;
             }
         }
 
@@ -424,7 +424,8 @@ namespace Stubs
                 {
                     case "show": break;
                     case "type":
-                        Invoke(() => { ((TextView)Need(words[1])).Text = rest(2); });
+                        bool inRow = words.Length > 3 && words[2] == "row";
+                        Invoke(() => { ((TextView)Need(words[1], inRow ? int.Parse(words[3]) : null)).Text = rest(inRow ? 4 : 2); });
                         break;
                     case "click":
                         Invoke(() =>

@@ -34,7 +34,22 @@ public sealed class TestPhone : IDisposable
         server = OfficeServer.Create(Url);
         server.StartAsync().Wait();
         if (Directory.Exists(Data)) Directory.Delete(Data, true);
+        ResetApp();
         Boot();
+    }
+
+    /// <summary>The app's process-wide state, as a new process would have it.</summary>
+    static void ResetApp()
+    {
+        var utility = typeof(LoginActivity).Assembly.GetType("TelbeRel.Utility");
+        void Set(string field, object value) => utility.GetField(field).SetValue(null, value);
+        foreach (var f in new[] { "distance", "lat1", "lon1" }) Set(f, 0d);
+        foreach (var f in new[] { "Total_Scanned", "Scanned_Count" }) Set(f, 0);
+        foreach (var f in new[] { "picture1Name", "picture2Name", "picture3Name", "picture4Name" }) Set(f, null);
+        foreach (var f in new[] { "geofenceEntryDateTime", "geofenceExitDateTime", "dataOnDateTime", "dataOffDateTime", "clockInDateTime" }) Set(f, DateTime.MinValue);
+        Set("cordinatesdata", "");
+        Set("SiteReport", false);
+        ((System.Collections.IList)utility.GetField("deductSecs").GetValue(null)).Clear();
     }
 
     /// <summary>Starts the phone again on the same data folder, as after a restart.</summary>
@@ -66,6 +81,7 @@ public sealed class TestPhone : IDisposable
         Do("dialog I Agree");
         Do("type txtPin 1234");
         Do("click btnSubmit");
+        Assert.True(WaitFor(() => Shown("txtUsername")), Screen);
         Do("type txtUsername " + user);
         Do("type txtPassword " + password);
         Do("click btnSubmit");

@@ -31,6 +31,7 @@ namespace TelbeRel.Classes.ListViewButtonClick
         /// no click has been accepted yet.
         /// </summary>
         private long LastButtonClickTime;
+        private View row;
 
         public SiteCheckinButtonClickListener(Activity activity, int id, SiteAdapter avd)
         {
@@ -48,6 +49,7 @@ namespace TelbeRel.Classes.ListViewButtonClick
             if (SystemClock.ElapsedRealtime() - LastButtonClickTime < 2000) return;
             LastButtonClickTime = SystemClock.ElapsedRealtime();
             #endregion
+            row = (View)v.Parent;
 
             activity.RunOnUiThread(() =>
             {
@@ -270,13 +272,13 @@ namespace TelbeRel.Classes.ListViewButtonClick
                                         }
 
 
-                                        // Swaps the check-in controls for the on-site controls and
+                                        // Swaps the clicked row's check-in controls for its on-site controls and
                                         // hides the spinner shown in OnClick.
-                                        activity.FindViewById<Button>(Resource.Id.btn_check_in).Visibility = ViewStates.Gone;
-                                        activity.FindViewById<TextView>(Resource.Id.tw_waiting).Visibility = ViewStates.Gone;
-                                        activity.FindViewById<Button>(Resource.Id.btn_done).Visibility = ViewStates.Visible;
-                                        activity.FindViewById<Button>(Resource.Id.buttonSMSCheck).Visibility = ViewStates.Visible;
-                                        activity.FindViewById<LinearLayout>(Resource.Id.linearLayout3).Visibility = ViewStates.Visible;
+                                        row.FindViewById<Button>(Resource.Id.btn_check_in).Visibility = ViewStates.Gone;
+                                        row.FindViewById<TextView>(Resource.Id.tw_waiting).Visibility = ViewStates.Gone;
+                                        row.FindViewById<Button>(Resource.Id.btn_done).Visibility = ViewStates.Visible;
+                                        row.FindViewById<Button>(Resource.Id.buttonSMSCheck).Visibility = ViewStates.Visible;
+                                        row.FindViewById<LinearLayout>(Resource.Id.linearLayout3).Visibility = ViewStates.Visible;
                                         activity.FindViewById<ProgressBar>(Resource.Id.progressbar_loading).Visibility = ViewStates.Gone;
 
 
