@@ -34,7 +34,7 @@ public sealed class TestPhone : IDisposable
         server = OfficeServer.Create(Url);
         server.StartAsync().Wait();
         if (Directory.Exists(Data)) Directory.Delete(Data, true);
-        ResetApp();
+        if (Phone.Current != null) ResetApp();
         Boot();
     }
 
