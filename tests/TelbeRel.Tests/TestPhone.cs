@@ -88,5 +88,49 @@ public sealed class TestPhone : IDisposable
         Assert.True(WaitForScreen(expect), Screen);
     }
 
+    /// <summary>Clocks in by location at the seed's Harbour Plaza (or the given point) from the Dashboard.</summary>
+    public void ClockIn(string lat = "43.6426", string lng = "-79.3871")
+    {
+        Do($"gps {lat} {lng}");
+        Do("click btnLocationAttendance");
+        Assert.True(WaitForScreen("MileageActivity"), Screen);
+        Do("click btnClockIn");
+        Assert.True(WaitFor(() => Pref("loginStatus") == "in"), Screen);
+        Assert.True(WaitForScreen("DashboardActivity"), Screen);
+    }
+
+    /// <summary>Opens the patrol schedule's site list from the Dashboard.</summary>
+    public void OpenSites()
+    {
+        Do("click btnPetrolingSchedule");
+        Assert.True(WaitForScreen("PetroleumSitesActivity"), Screen);
+        Assert.True(WaitFor(() => Phone.Find("btn_check_in", 0) != null), Screen);
+    }
+
+    /// <summary>Checks in at the site of the given row (the phone must be at that site).</summary>
+    public void CheckIn(int row)
+    {
+        Do($"click btn_check_in row {row}");
+        Assert.True(WaitFor(() => Phone.Find("btn_done", row)?.Visibility == Android.Views.ViewStates.Visible), Screen);
+    }
+
+    /// <summary>Picks Complain or Guard Tour from a checked-in site's action menu.</summary>
+    public void SiteMenu(int row, string title)
+    {
+        Do($"click btnAction row {row}");
+        Do("menu " + title);
+    }
+
+    /// <summary>Writes a small JPEG picture for the phone's camera.</summary>
+    public static string Jpeg(int width = 640, int height = 480)
+    {
+        string file = Path.Combine(Path.GetTempPath(), $"telberel-{width}x{height}.jpg");
+        using var bitmap = new SkiaSharp.SKBitmap(width, height);
+        bitmap.Erase(SkiaSharp.SKColors.SteelBlue);
+        using var data = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 80);
+        File.WriteAllBytes(file, data.ToArray());
+        return file;
+    }
+
     public void Dispose() => Phone.Shutdown();
 }
