@@ -90,7 +90,7 @@ namespace Firebase.Database
 
     public class FirebaseDatabase : Java.Lang.Object
     {
-        internal static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        internal static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10), DefaultRequestHeaders = { { Phone.Background, "poll" } } };
         static readonly List<DatabaseReference.Poll> polls = new List<DatabaseReference.Poll>();
         internal readonly string Url;
         FirebaseDatabase(string url) { Url = url.TrimEnd('/'); }

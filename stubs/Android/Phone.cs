@@ -126,6 +126,8 @@ namespace Stubs
 
         public void Invoke(Action action) => Invoke(() => { action(); return 0; });
 
+        /// <summary>A header that marks the stand-ins' own polling, which does not keep the app busy.</summary>
+        internal const string Background = "X-Phone-Background";
         static int watching;
         static void WatchHttp()
         {
@@ -135,6 +137,7 @@ namespace Stubs
                 if (l.Name == "HttpHandlerDiagnosticListener")
                     l.Subscribe(new Observer<KeyValuePair<string, object>>(kv =>
                     {
+                        if ((kv.Value?.GetType().GetProperty("Request")?.GetValue(kv.Value) as System.Net.Http.HttpRequestMessage)?.Headers.Contains(Background) == true) return;
                         if (kv.Key.EndsWith("HttpRequestOut.Start")) Interlocked.Increment(ref httpInFlight);
                         else if (kv.Key.EndsWith("HttpRequestOut.Stop")) { Interlocked.Decrement(ref httpInFlight); Current?.Touch(); }
                     }));
@@ -158,7 +161,7 @@ namespace Stubs
             {
                 Thread.Sleep(50);
                 if (httpInFlight > 0 || queue.Count > 0) { Touch(); continue; }
-                if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)).TotalMilliseconds > 500) return;
+                if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)).TotalMilliseconds > 350) return;
             }
         }
 

@@ -100,12 +100,25 @@ namespace Plugin.Connectivity
 
     public static class CrossConnectivity
     {
-        static readonly PhoneConnectivity current = new PhoneConnectivity();
-        public static IConnectivity Current => current;
-        internal static void Raise(bool connected) => Phone.Current.Post(() => current.Raise(connected));
+        static PhoneConnectivity current;
+
+        /// <summary>One per phone boot, as a new app process starts with no subscribers.</summary>
+        public static IConnectivity Current => For(Phone.Current);
+        internal static void Raise(bool connected)
+        {
+            var c = For(Phone.Current);
+            Phone.Current.Post(() => c.Raise(connected));
+        }
+
+        static PhoneConnectivity For(Phone phone)
+        {
+            lock (typeof(CrossConnectivity))
+                return current?.Owner == phone ? current : current = new PhoneConnectivity { Owner = phone };
+        }
 
         sealed class PhoneConnectivity : IConnectivity
         {
+            public Phone Owner;
             public bool IsConnected => Phone.Current.NetworkOn;
             public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
             public void Raise(bool connected) => ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = connected });

@@ -50,6 +50,7 @@ public sealed class TestPhone : IDisposable
         Set("cordinatesdata", "");
         Set("SiteReport", false);
         ((System.Collections.IList)utility.GetField("deductSecs").GetValue(null)).Clear();
+        ((System.Collections.IList)utility.GetField("eventsList").GetValue(null)).Clear();
     }
 
     /// <summary>Starts the phone again on the same data folder, as after a restart.</summary>
