@@ -85,17 +85,17 @@ namespace Android.App
 
         public void RunOnUiThread(Action action)
         {
-            if (Phone.Current.IsUiThread) action();
-            else Phone.Current.Post(action);
+            if (Phone.IsUiThread) action();
+            else Phone.Post(action);
         }
 
         public virtual void Finish()
         {
             IsFinishing = true;
-            Phone.Current.Finish(this);
+            Phone.Finish(this);
         }
 
-        public void StartActivityForResult(Intent intent, int requestCode) => Phone.Current.StartActivity(this, intent, requestCode);
+        public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivity(this, intent, requestCode);
         public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
         public void SetResult(Result resultCode) { }
         public void SetResult(Result resultCode, Intent data) { }
@@ -115,7 +115,7 @@ namespace Android.App
         public virtual bool OnUnbind(Intent intent) => false;
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
-        public void StopSelf() => Phone.Current.Post(() => Phone.Current.StopService(this));
+        public void StopSelf() => Phone.Post(() => Phone.StopService(this));
         public void StartForeground(int id, Notification notification) => Phone.Current.Notify(notification.ToString());
         public void StopForeground(bool removeNotification) { }
     }

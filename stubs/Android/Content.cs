@@ -23,39 +23,41 @@ namespace Android.Content
         public const string AlarmService = "alarm";
         public const string LocationService = "location";
 
+        /// <summary>The phone this context lives on; an app left over from an earlier boot posts nothing to a new one.</summary>
+        internal readonly Phone Phone = Phone.Current;
         public Context ApplicationContext => Application.Context;
         public Resources Resources { get; } = new Resources();
         public string PackageName => "com.dalnetix.supervisor";
         public PackageManager PackageManager { get; } = new PackageManager();
         public string GetString(int resId) => Resources.GetString(resId);
-        public Java.Lang.Object GetSystemService(string name) => (Java.Lang.Object)Phone.Current.GetSystemService(name);
+        public Java.Lang.Object GetSystemService(string name) => (Java.Lang.Object)Phone.GetSystemService(name);
 
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
-        public virtual void StartActivity(Intent intent) => Phone.Current.StartActivity(this, intent, -1);
+        public virtual void StartActivity(Intent intent) => Phone.StartActivity(this, intent, -1);
         public ComponentName StartService(Intent service)
         {
-            Phone.Current.StartService(service);
+            Phone.StartService(service);
             return new ComponentName(this, service.Component);
         }
         public ComponentName StartForegroundService(Intent service) => StartService(service);
         public bool StopService(Intent service)
         {
-            Phone.Current.Post(() => { if (Phone.Current.Services.TryGetValue(service.Component, out var s)) Phone.Current.StopService(s); });
+            Phone.Post(() => { if (Phone.Services.TryGetValue(service.Component, out var s)) Phone.StopService(s); });
             return true;
         }
         public bool BindService(Intent service, IServiceConnection conn, Bind flags)
         {
-            Phone.Current.Bind(service, conn);
+            Phone.Bind(service, conn);
             return true;
         }
-        public void UnbindService(IServiceConnection conn) => Phone.Current.Unbind(conn);
+        public void UnbindService(IServiceConnection conn) => Phone.Unbind(conn);
         public Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
-            Phone.Current.Register(this, receiver, filter, false);
+            Phone.Register(this, receiver, filter, false);
             return null;
         }
-        public void UnregisterReceiver(BroadcastReceiver receiver) => Phone.Current.Unregister(receiver, false);
-        public void SendBroadcast(Intent intent) => Phone.Current.Broadcast(intent, false);
+        public void UnregisterReceiver(BroadcastReceiver receiver) => Phone.Unregister(receiver, false);
+        public void SendBroadcast(Intent intent) => Phone.Broadcast(intent, false);
         public bool DeleteDatabase(string name)
         {
             if (!File.Exists(name)) return false;
