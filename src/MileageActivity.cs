@@ -75,43 +75,13 @@ namespace TelbeRel
             {
                 parameters["tag"] = nfcTag;
             }
-            _ = Task.Run(() =>
+            Send("clock_in", parameters, jsonObject =>
             {
-                try
-                {
-                    string finalUrl = Utility.GetPreferences("wsspURL") + "clock_in";
-                    string finalResult = Utility.RunWS(finalUrl, parameters);
-                    JObject jsonObject = JsonConvert.DeserializeObject<JObject>(finalResult);
-
-                    string message = jsonObject["msg"].ToString();
-                    if (jsonObject["status"].ToString() == "True")
-                    {
-                        RunOnUiThread(() =>
-                        {
-                            Utility.InitializeTimer();
-                            Utility.SetClockInDateTime(DateTime.Now);
-                            Utility.SetPreferences("loginStatus", "in");
-                            Utility.SetPreferences("siteID", jsonObject["site_id"].ToString());
-                            Utility.SetPreferences("siteName", jsonObject["site_name"].ToString());
-                            Toast.MakeText(this, message, ToastLength.Short).Show();
-                            Finish();
-                        });
-                    }
-                    else
-                    {
-                        RunOnUiThread(() =>
-                        {
-                            Toast.MakeText(this, message, ToastLength.Short).Show();
-                        });
-                    }
-                }
-                catch (Exception ex)
-                {
-                    RunOnUiThread(() =>
-                    {
-                        ShowAlert("An error occurred, please try again later");
-                    });
-                }
+                Utility.InitializeTimer();
+                Utility.SetClockInDateTime(DateTime.Now);
+                Utility.SetPreferences("loginStatus", "in");
+                Utility.SetPreferences("siteID", jsonObject["site_id"].ToString());
+                Utility.SetPreferences("siteName", jsonObject["site_name"].ToString());
             });
         }
 
@@ -126,33 +96,38 @@ namespace TelbeRel
             parameters["lat"] = latitude;
             parameters["lng"] = longitude;
             parameters["distance_covered"] = Utility.distance.ToString();
+            Send("clock_out", parameters, jsonObject =>
+            {
+                Utility.SetPreferences("loginStatus", "out");
+                Utility.SetPreferences("siteID", "");
+                Utility.SetPreferences("siteName", "");
+            });
+        }
+
+        /// <summary>
+        /// Posts to the endpoint in the background and shows the server's message; on a "True"
+        /// status runs onSuccess on the UI thread and goes back to the Dashboard.
+        /// </summary>
+        private void Send(string endpoint, Dictionary<string, string> parameters, Action<JObject> onSuccess)
+        {
             _ = Task.Run(() =>
             {
                 try
                 {
-                    string finalUrl = Utility.GetPreferences("wsspURL") + "clock_out";
-                    string finalResult = Utility.RunWS(finalUrl, parameters);
+                    string finalResult = Utility.RunWS(Utility.GetPreferences("wsspURL") + endpoint, parameters);
                     JObject jsonObject = JsonConvert.DeserializeObject<JObject>(finalResult);
 
                     string message = jsonObject["msg"].ToString();
-                    if (jsonObject["status"].ToString() == "True")
+                    bool success = jsonObject["status"].ToString() == "True";
+                    RunOnUiThread(() =>
                     {
-                        RunOnUiThread(() =>
+                        Toast.MakeText(this, message, ToastLength.Short).Show();
+                        if (success)
                         {
-                            Utility.SetPreferences("loginStatus", "out");
-                            Utility.SetPreferences("siteID", "");
-                            Utility.SetPreferences("siteName", "");
-                            Toast.MakeText(this, message, ToastLength.Short).Show();
+                            onSuccess(jsonObject);
                             Finish();
-                        });
-                    }
-                    else
-                    {
-                        RunOnUiThread(() =>
-                        {
-                            Toast.MakeText(this, message, ToastLength.Short).Show();
-                        });
-                    }
+                        }
+                    });
                 }
                 catch (Exception ex)
                 {

@@ -140,8 +140,8 @@ namespace Android.App
         internal Context Owner;
         internal bool Cancelable = true;
         public Dialog(Context context) { Owner = context; }
-        public virtual void Show() { lock (Phone.Current.Dialogs) if (this is AlertDialog a && !Phone.Current.Dialogs.Contains(a)) Phone.Current.Dialogs.Add(a); }
-        public void Dismiss() { lock (Phone.Current.Dialogs) if (this is AlertDialog a) Phone.Current.Dialogs.Remove(a); }
+        public virtual void Show() { lock (Owner.Phone.Dialogs) if (this is AlertDialog a && !Owner.Phone.Dialogs.Contains(a)) Owner.Phone.Dialogs.Add(a); }
+        public void Dismiss() { lock (Owner.Phone.Dialogs) if (this is AlertDialog a) Owner.Phone.Dialogs.Remove(a); }
         public void Cancel() => Dismiss();
         public void SetCancelable(bool cancelable) => Cancelable = cancelable;
         public void SetCanceledOnTouchOutside(bool cancel) { }
@@ -159,7 +159,7 @@ namespace Android.App
         public override void Show()
         {
             base.Show();
-            Phone.Current.Print($"[dialog] {Title} {Message} {string.Concat(Buttons.Select(b => "[" + b.text + "] "))}");
+            Owner.Phone.Print($"[dialog] {Title} {Message} {string.Concat(Buttons.Select(b => "[" + b.text + "] "))}");
         }
 
         internal void Press(string text)

@@ -162,8 +162,9 @@ namespace Android.Widget
     public class Toast : Java.Lang.Object
     {
         string text;
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { text = text };
-        public void Show() => Phone.Current.Toast(text);
+        Phone phone;
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { text = text, phone = context.Phone };
+        public void Show() => phone.Toast(text);
     }
 
     public class TextView : View
