@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -117,9 +118,10 @@ namespace TelbeRel
                     string results = Utility.RunWS(url, parameters);
                     List<JObject> resultsList = JsonConvert.DeserializeObject<List<JObject>>(results);
                     // Total_Scanned is taken as the count of all returned locations, scanned or
-                    // not; DisplayGuardTourTagActivity compares it with Scanned_Count to decide
-                    // completion.
+                    // not, and Scanned_Count as those the list already shows as scanned;
+                    // DisplayGuardTourTagActivity compares the two to decide completion.
                     Utility.Total_Scanned = resultsList.Count;
+                    Utility.Scanned_Count = resultsList.Count(l => !string.IsNullOrEmpty(l["tag_scanned"].ToString()) && !string.IsNullOrEmpty(l["scanned_at"].ToString()));
                     // An empty list counts as a finished tour, so TagStatus becomes Completed with
                     // nothing scanned.
                     if (resultsList.Count == 0)

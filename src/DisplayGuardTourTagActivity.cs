@@ -136,10 +136,9 @@ namespace TelbeRel
                                     txtResult.Visibility = ViewStates.Visible;
                                     imgGreenTick.Visibility = ViewStates.Visible;
                                     txtResult.Text = "Your location scan was successful";
-                                    // Completion needs Scanned_Count to hit exactly the
-                                    // Total_Scanned set by the last list load; e.g. with 5
-                                    // locations, 2 already scanned and 3 scanned now, the count
-                                    // reaches 3 and never matches 5.
+                                    // Completion needs Scanned_Count, which the last list load
+                                    // set to the locations already scanned, to reach that
+                                    // load's Total_Scanned.
                                     Utility.Scanned_Count++;
                                     if (Utility.Total_Scanned == Utility.Scanned_Count)
                                     {

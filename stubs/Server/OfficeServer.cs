@@ -250,7 +250,7 @@ public static class OfficeServer
             JsonNode answers;
             try { answers = JsonNode.Parse(f["answers"]); }
             catch (JsonException) { answers = null; }
-            if (answers is not JsonArray { Count: > 0 }) return Fail("Invalid answers");
+            if (answers is not JsonArray) return Fail("Invalid answers");
             p.Answers = answers;
             return Ok("Answers saved successfully");
         });

@@ -64,6 +64,13 @@ public class GuardTourTests
         Assert.True(t.Toasted("Location Already Scanned"));
         Assert.Equal("DashboardGuardTourActivity", t.TopName);
 
+        // Started again before the last scan, the list counts the scans made before.
+        t.Boot();
+        Assert.True(t.WaitForScreen("DashboardActivity"), t.Screen);
+        t.Do("gps 43.6426 -79.3871");
+        t.OpenSites();
+        t.SiteMenu(0, "Guard Tour");
+        Assert.True(t.WaitForScreen("DashboardGuardTourActivity") && t.WaitFor(() => Row(t, 2) != null), t.Screen);
         Scan(t, 2, "GT-1002");
         Assert.Equal("Your location scan was successful", t.Text("lblResult"));
         Assert.Equal(2, Scans().Count);

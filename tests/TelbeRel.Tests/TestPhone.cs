@@ -34,7 +34,6 @@ public sealed class TestPhone : IDisposable
         server = OfficeServer.Create(Url);
         server.StartAsync().Wait();
         if (Directory.Exists(Data)) Directory.Delete(Data, true);
-        if (Phone.Current != null) ResetApp();
         Boot();
     }
 
@@ -53,9 +52,11 @@ public sealed class TestPhone : IDisposable
         ((System.Collections.IList)utility.GetField("eventsList").GetValue(null)).Clear();
     }
 
-    /// <summary>Starts the phone again on the same data folder, as after a restart.</summary>
+    /// <summary>Starts the phone again on the same data folder, as after a restart (a new process).</summary>
     public void Boot()
     {
+        Phone.Current?.Shutdown();
+        if (Phone.Current != null) ResetApp();
         Phone = Phone.Boot(typeof(LoginActivity).Assembly, Data);
         Phone.WaitQuiet();
     }
