@@ -263,12 +263,6 @@ namespace TelbeRel
             {
                 Toast.MakeText(this, "Exception:" + ex.ToString(), ToastLength.Long).Show();
             }
-            finally
-            {
-                // The finally block stops the timer after this tick in every branch, including
-                // when Service is still null.
-                timerResumeFS.Stop();
-            }
         }
 
         private void TxtTimer_Click(object sender, EventArgs e)

@@ -82,6 +82,8 @@ namespace TelbeRel
 
             bootreceiver = new BootReceiver();
             bootintentfilter = new IntentFilter("BOOT_COMPLETED");
+            shutdownreceiver = new ShutdownReceiver();
+            shutdownintentfilter = new IntentFilter(Intent.ActionShutdown);
 
             txtUsername = FindViewById<EditText>(Resource.Id.txtUsername);
             txtPassword = FindViewById<EditText>(Resource.Id.txtPassword);
@@ -125,6 +127,7 @@ namespace TelbeRel
             base.OnResume();
 
             RegisterReceiver(bootreceiver, bootintentfilter);
+            RegisterReceiver(shutdownreceiver, shutdownintentfilter);
 
             var siteID = Utility.GetPreferences("siteID");
             var distance = Utility.GetPreferences("CurrentDistanceCovered");

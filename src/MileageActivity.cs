@@ -62,8 +62,9 @@ namespace TelbeRel
         }
 
         /// <summary>
-        /// Sends clock_in; on success restarts the shift timers and stores the site the server
-        /// matched, which the rest of the app reads as clocked in.
+        /// Sends clock_in; on success restarts the shift timers, starts the shift's distance at the
+        /// clock-in position, and stores the site the server matched, which the rest of the app
+        /// reads as clocked in.
         /// </summary>
         private void ClockIn(string latitude, string longitude)
         {
@@ -79,6 +80,10 @@ namespace TelbeRel
             {
                 Utility.InitializeTimer();
                 Utility.SetClockInDateTime(DateTime.Now);
+                Utility.distance = 0;
+                Utility.lat1 = Convert.ToDouble(latitude);
+                Utility.lon1 = Convert.ToDouble(longitude);
+                Utility.SetPreferences("DistCalculation", "");
                 Utility.SetPreferences("loginStatus", "in");
                 Utility.SetPreferences("siteID", jsonObject["site_id"].ToString());
                 Utility.SetPreferences("siteName", jsonObject["site_name"].ToString());

@@ -79,6 +79,7 @@ namespace Android.Content
         public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+        public const string ActionShutdown = "android.intent.action.ACTION_SHUTDOWN";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         readonly Dictionary<string, object> extras = new Dictionary<string, object>();
 

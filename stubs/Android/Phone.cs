@@ -76,6 +76,7 @@ namespace Stubs
         public void Shutdown()
         {
             if (!running) return;
+            Broadcast(new Intent(Intent.ActionShutdown), false);
             Invoke(() => { foreach (var a in Stack.ToList()) Destroy(a); });
             running = false;
             queue.CompleteAdding();

@@ -108,6 +108,10 @@ public class DashboardTests
         Assert.True(t.WaitForScreen("DashboardActivity"), t.Screen);
         Assert.Equal("in|2|Maple Mall", $"{t.Pref("loginStatus")}|{t.Pref("siteID")}|{t.Pref("siteName")}");
         Assert.Equal("SITE-2", (string)LastClock()["tag"]);
+        // The Dashboard asks for location updates once clocked in; the walk counts from the clock-in.
+        Assert.True(t.WaitFor(() => Utils.RequestingLocationUpdates(null)), t.Screen);
+        t.Do("gps 43.51 -79.6");
+        Assert.True(t.WaitFor(() => t.Text("txtDistance") == "1.11Km"), t.Screen);
     }
 
     [Fact]
@@ -115,7 +119,12 @@ public class DashboardTests
     {
         using var t = new TestPhone();
         t.LogIn();
+        // What is walked before the clock-in is not the shift's.
+        t.Do("click btnLocationAttendance");
+        t.Do("gps 43.68 -79.3871");
+        t.Do("back");
         t.ClockIn();
+        Assert.True(t.WaitFor(() => t.Text("txtDistance") == "0Km"), t.Screen);
         t.Do("gps 43.6426 -79.3871");
         t.Do("gps 43.6436 -79.3871");
         Assert.True(t.WaitFor(() => t.Text("txtDistance") == "0.11Km"), t.Screen);
