@@ -144,8 +144,6 @@ namespace AndroidX.RecyclerView.Widget
             public virtual int GetItemViewType(int position) => 0;
             public void NotifyDataSetChanged() => Owner?.Rebuild();
             public void NotifyItemMoved(int fromPosition, int toPosition) => Owner?.Rebuild();
-            public void NotifyItemRemoved(int position) => Owner?.Rebuild();
-            public void NotifyItemChanged(int position) => Owner?.Rebuild();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -160,8 +158,6 @@ namespace AndroidX.RecyclerView.Widget
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Vertical = 1;
-        public const int Horizontal = 0;
-        public LinearLayoutManager(Context context) { }
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { }
     }
 
@@ -169,10 +165,6 @@ namespace AndroidX.RecyclerView.Widget
     {
         public const int Up = 1;
         public const int Down = 2;
-        public const int Left = 4;
-        public const int Right = 8;
-        public const int Start = 16;
-        public const int End = 32;
         internal readonly Callback TouchCallback;
         public ItemTouchHelper(Callback callback) { TouchCallback = callback; }
         public void AttachToRecyclerView(RecyclerView recyclerView) => recyclerView.TouchHelper = this;
@@ -183,8 +175,6 @@ namespace AndroidX.RecyclerView.Widget
             public abstract int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder);
             public abstract bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target);
             public abstract void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction);
-            public virtual bool IsLongPressDragEnabled => true;
-            public virtual bool IsItemViewSwipeEnabled => true;
             public static int MakeMovementFlags(int dragFlags, int swipeFlags) => (swipeFlags << 8) | (dragFlags << 16);
         }
     }

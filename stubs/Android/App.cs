@@ -11,7 +11,7 @@ using Stubs;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Ok = -1 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
@@ -21,18 +21,12 @@ namespace Android.App
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
-        public LaunchMode LaunchMode { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ServiceAttribute : Attribute
-    {
-        public bool Exported { get; set; }
-        public string Name { get; set; }
-    }
+    public sealed class ServiceAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class IntentFilterAttribute : Attribute
@@ -56,11 +50,9 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public Window Window { get; } = new Window();
-        public Android.App.FragmentManager FragmentManager { get; } = new FragmentManager();
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
@@ -79,7 +71,6 @@ namespace Android.App
         internal void DoActivityResult(int code, Result result, Intent data) => OnActivityResult(code, result, data);
 
         public void SetContentView(int layoutResId) => ContentView = new LayoutInflater(this).Inflate(layoutResId, null);
-        public void SetContentView(View view) => ContentView = view;
         public View FindViewById(int id) => ContentView?.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
 
@@ -96,15 +87,11 @@ namespace Android.App
         }
 
         public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivity(this, intent, requestCode);
-        public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
-        public void SetResult(Result resultCode) { }
-        public void SetResult(Result resultCode, Intent data) { }
     }
 
     public class Window
     {
         public void SetLayout(int width, int height) { }
-        public void AddFlags(WindowManagerFlags flags) { }
     }
 
     public abstract class Service : ContextWrapper
@@ -112,12 +99,8 @@ namespace Android.App
         internal bool IsStarted;
         public virtual void OnCreate() { }
         public abstract IBinder OnBind(Intent intent);
-        public virtual bool OnUnbind(Intent intent) => false;
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
-        public void StopSelf() => Phone.Post(() => Phone.StopService(this));
-        public void StartForeground(int id, Notification notification) => Phone.Current.Notify(notification.ToString());
-        public void StopForeground(bool removeNotification) { }
     }
 
     public abstract class IntentService : Service
@@ -132,8 +115,8 @@ namespace Android.App
         public override IBinder OnBind(Intent intent) => null;
     }
 
-    public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
-    [Flags] public enum StartCommandFlags { None = 0, Redelivery = 1, Retry = 2 }
+    public enum StartCommandResult { NotSticky = 2, Sticky = 1 }
+    [Flags] public enum StartCommandFlags { None = 0 }
 
     public class Dialog : Java.Lang.Object
     {
@@ -174,23 +157,16 @@ namespace Android.App
             readonly AlertDialog dialog;
             public Builder(Context context) { dialog = new AlertDialog(context); }
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
-            public Builder SetMessage(string message) { dialog.Message = message; return this; }
-            public Builder SetCancelable(bool cancelable) { dialog.Cancelable = cancelable; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, handler, -1)); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, handler, -2)); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.Buttons.Add((text, handler, -3)); return this; }
             public AlertDialog Create() => dialog;
-            public AlertDialog Show() { dialog.Show(); return dialog; }
         }
     }
-
-    public class FragmentManager { }
 
     public class DialogFragment : Java.Lang.Object
     {
         public Activity Activity { get; set; }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => null;
-        public void Show(FragmentManager manager, string tag) => OnCreateDialog(null)?.Show();
     }
 
     public class TimePickerDialog : AlertDialog
@@ -210,11 +186,11 @@ namespace Android.App
         }
     }
 
-    public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-    public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
-    [Flags] public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
-    [Flags] public enum PendingIntentFlags { UpdateCurrent = 134217728, Immutable = 67108864, OneShot = 1073741824, CancelCurrent = 268435456 }
-    public enum AlarmType { Rtc = 1, RtcWakeup = 0, ElapsedRealtime = 3, ElapsedRealtimeWakeup = 2 }
+    public enum NotificationImportance { Default = 3 }
+    public enum NotificationPriority { High = 1 }
+    [Flags] public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4 }
+    [Flags] public enum PendingIntentFlags { UpdateCurrent = 134217728 }
+    public enum AlarmType { RtcWakeup = 0 }
 
     public class NotificationChannel : Java.Lang.Object
     {
@@ -234,15 +210,12 @@ namespace Android.App
     {
         public void CreateNotificationChannel(NotificationChannel channel) { }
         public void Notify(int id, Notification notification) => Phone.Current.Notify(notification.ToString());
-        public void Cancel(int id) { }
     }
 
     public class PendingIntent : Java.Lang.Object
     {
         public Intent Intent { get; private set; }
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent { Intent = intent };
     }
 
     public class AlarmManager : Java.Lang.Object

@@ -20,8 +20,6 @@ namespace Android.Content
         public const string ConnectivityService = "connectivity";
         public const string NotificationService = "notification";
         public const string ActivityService = "activity";
-        public const string AlarmService = "alarm";
-        public const string LocationService = "location";
 
         /// <summary>The phone this context lives on; an app left over from an earlier boot posts nothing to a new one.</summary>
         internal readonly Phone Phone = Phone.Current;
@@ -39,12 +37,6 @@ namespace Android.Content
             Phone.StartService(service);
             return new ComponentName(this, service.Component);
         }
-        public ComponentName StartForegroundService(Intent service) => StartService(service);
-        public bool StopService(Intent service)
-        {
-            Phone.Post(() => { if (Phone.Services.TryGetValue(service.Component, out var s)) Phone.StopService(s); });
-            return true;
-        }
         public bool BindService(Intent service, IServiceConnection conn, Bind flags)
         {
             Phone.Bind(service, conn);
@@ -56,7 +48,6 @@ namespace Android.Content
             Phone.Register(this, receiver, filter, false);
             return null;
         }
-        public void UnregisterReceiver(BroadcastReceiver receiver) => Phone.Unregister(receiver, false);
         public void SendBroadcast(Intent intent) => Phone.Broadcast(intent, false);
         public bool DeleteDatabase(string name)
         {
@@ -69,21 +60,19 @@ namespace Android.Content
     public class ContextWrapper : Context { }
 
     [Flags]
-    public enum Bind { AutoCreate = 1, DebugUnbind = 2, NotForeground = 4, AboveClient = 8, Important = 64 }
+    public enum Bind { AutoCreate = 1 }
 
     [Flags]
-    public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864, SingleTop = 536870912, ClearTask = 32768, NoHistory = 1073741824 }
+    public enum ActivityFlags { SingleTop = 536870912 }
 
     public class Intent : Java.Lang.Object, IParcelable
     {
         public const string CategoryDefault = "android.intent.category.DEFAULT";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
         public const string ActionShutdown = "android.intent.action.ACTION_SHUTDOWN";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         readonly Dictionary<string, object> extras = new Dictionary<string, object>();
 
-        public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(Context context, Type type) { Component = type; }
         public string Action { get; set; }
@@ -93,32 +82,21 @@ namespace Android.Content
         public ActivityFlags Flags { get; private set; }
 
         public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
-        public Intent PutExtra(string name, int value) { extras[name] = value; return this; }
-        public Intent PutExtra(string name, bool value) { extras[name] = value; return this; }
         public Intent PutExtra(string name, IParcelable value) { extras[name] = value; return this; }
         public Intent PutExtra(string name, IParcelable[] value) { extras[name] = value; return this; }
         public bool HasExtra(string name) => extras.ContainsKey(name);
         public string GetStringExtra(string name) => extras.TryGetValue(name, out var v) ? v?.ToString() : null;
-        public int GetIntExtra(string name, int defaultValue) => extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
         public IParcelable GetParcelableExtra(string name) => extras.TryGetValue(name, out var v) ? v as IParcelable : null;
         public IParcelable[] GetParcelableArrayExtra(string name) => extras.TryGetValue(name, out var v) ? v as IParcelable[] : null;
-        public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetType(string type) { Type = type; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-        public Intent AddCategory(string category) => this;
     }
 
     public class IntentFilter : Java.Lang.Object
     {
         internal readonly List<string> Actions = new List<string>();
-        public IntentFilter() { }
         public IntentFilter(string action) { Actions.Add(action); }
-        public void AddAction(string action) => Actions.Add(action);
-        public void AddDataType(string type) { }
-        public void AddCategory(string category) { }
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
@@ -130,8 +108,6 @@ namespace Android.Content
     public sealed class BroadcastReceiverAttribute : Attribute
     {
         public bool Enabled { get; set; }
-        public bool Exported { get; set; }
-        public string Name { get; set; }
     }
 
     public class ComponentName : Java.Lang.Object
@@ -157,8 +133,6 @@ namespace Android.Content
     {
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
-        int GetInt(string key, int defValue);
-        bool Contains(string key);
         ISharedPreferencesEditor Edit();
         void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
         void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
@@ -168,8 +142,6 @@ namespace Android.Content
     {
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor Remove(string key);
         ISharedPreferencesEditor Clear();
         void Apply();
         bool Commit();
@@ -184,8 +156,7 @@ namespace Android.Content
 namespace Android.Content.PM
 {
     public enum Permission { Granted = 0, Denied = -1 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4 }
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+    public enum ScreenOrientation { Landscape = 0, Portrait = 1 }
     [Flags] public enum PackageInfoFlags { MatchDefaultOnly = 65536 }
 
     public class ResolveInfo : Java.Lang.Object { }
@@ -241,8 +212,6 @@ namespace Android.Preferences
         object Get(string key) { lock (values) return values.TryGetValue(key, out var v) ? v : null; }
         public string GetString(string key, string defValue) => Get(key) as string ?? defValue;
         public bool GetBoolean(string key, bool defValue) => Get(key) is bool b ? b : defValue;
-        public int GetInt(string key, int defValue) => Get(key) is long l ? (int)l : Get(key) is int i ? i : defValue;
-        public bool Contains(string key) => Get(key) != null;
         public ISharedPreferencesEditor Edit() => new Editor(this);
         public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) { lock (listeners) listeners.Add(listener); }
         public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) { lock (listeners) listeners.Remove(listener); }
@@ -271,8 +240,6 @@ namespace Android.Preferences
             public Editor(SharedPreferences p) { prefs = p; }
             public ISharedPreferencesEditor PutString(string key, string value) { changes[key] = value; return this; }
             public ISharedPreferencesEditor PutBoolean(string key, bool value) { changes[key] = value; return this; }
-            public ISharedPreferencesEditor PutInt(string key, int value) { changes[key] = value; return this; }
-            public ISharedPreferencesEditor Remove(string key) { changes[key] = null; return this; }
             public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public void Apply() => prefs.Apply(clear, changes);
             public bool Commit() { Apply(); return true; }

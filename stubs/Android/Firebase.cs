@@ -56,10 +56,7 @@ namespace Firebase
 
 namespace Firebase.Database
 {
-    public class DatabaseError : Java.Lang.Object
-    {
-        public string Message { get; set; }
-    }
+    public class DatabaseError : Java.Lang.Object { }
 
     public interface IValueEventListener
     {
@@ -72,7 +69,6 @@ namespace Firebase.Database
         readonly JToken token;
         internal DataSnapshot(string key, JToken token) { Key = key; this.token = token; }
         public string Key { get; }
-        public bool Exists() => Value != null;
 
         public object Value => token == null || token.Type == JTokenType.Null ? null
             : token is JValue v ? v.Value

@@ -17,7 +17,6 @@ namespace Android.Gms.Location
     {
         public const int GeofenceTransitionEnter = 1;
         public const int GeofenceTransitionExit = 2;
-        public const int GeofenceTransitionDwell = 4;
     }
 
     public static class GeofenceStatusCodes
@@ -44,12 +43,10 @@ namespace Android.Gms.Location
     public class LocationRequest : Java.Lang.Object
     {
         public const int PriorityHighAccuracy = 100;
-        public const int PriorityBalancedPowerAccuracy = 102;
         public static LocationRequest Create() => new LocationRequest();
         public LocationRequest SetInterval(long millis) => this;
         public LocationRequest SetFastestInterval(long millis) => this;
         public LocationRequest SetPriority(int priority) => this;
-        public LocationRequest SetSmallestDisplacement(float meters) => this;
     }
 
     public class LocationResult : Java.Lang.Object
@@ -70,11 +67,6 @@ namespace Android.Gms.Location
         {
             lock (Phone.Current.LocationCallbacks) if (!Phone.Current.LocationCallbacks.Contains(callback)) Phone.Current.LocationCallbacks.Add(callback);
         }
-
-        public void RemoveLocationUpdates(LocationCallback callback)
-        {
-            lock (Phone.Current.LocationCallbacks) Phone.Current.LocationCallbacks.Remove(callback);
-        }
     }
 
     public static class LocationServices
@@ -85,12 +77,7 @@ namespace Android.Gms.Location
 
 namespace Android.Gms.Maps.Model
 {
-    public class LatLng : Java.Lang.Object
-    {
-        public LatLng(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
-        public double Latitude { get; }
-        public double Longitude { get; }
-    }
+    public class LatLng : Java.Lang.Object { }
 }
 
 namespace Android.Gms.Common.Apis

@@ -11,10 +11,7 @@ namespace Android.Graphics
         public Color(int argb) { this.argb = argb; }
         public static Color Red => new Color(unchecked((int)0xFFFF0000));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
-        public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color LightGray => new Color(unchecked((int)0xFFD3D3D3));
-        public static Color Gray => new Color(unchecked((int)0xFF808080));
-        public static Color Green => new Color(unchecked((int)0xFF008000));
         public static explicit operator int(Color c) => c.argb;
     }
 
@@ -84,8 +81,6 @@ namespace Android.Graphics
             public int OutWidth { get; set; }
             public int OutHeight { get; set; }
         }
-
-        public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
 
         public static Bitmap DecodeFile(string pathName, Options opts) =>
             File.Exists(pathName) ? Decode(File.ReadAllBytes(pathName), opts) : null;

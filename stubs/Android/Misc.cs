@@ -32,7 +32,6 @@ namespace Android
         {
             public const int SimpleSpinnerItem = 17367048;
             public const int SimpleSpinnerDropDownItem = 17367049;
-            public const int SimpleListItem1 = 17367043;
         }
     }
 }
@@ -44,7 +43,7 @@ namespace Android.OS
     public class Binder : Java.Lang.Object, IBinder { }
     public class Bundle : Java.Lang.Object { }
 
-    public enum BuildVersionCodes { M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30 }
+    public enum BuildVersionCodes { O = 26, R = 30 }
 
     public static class Build
     {
@@ -79,7 +78,6 @@ namespace Android.Net
         readonly string text;
         Uri(string text, string path) { this.text = text; Path = path; }
         public string Path { get; }
-        public static Uri Parse(string uriString) => new Uri(uriString, new System.Uri(uriString).AbsolutePath);
         internal static Uri ForFile(string authority, string path) => new Uri("content://" + authority + path, path);
         public override string ToString() => text;
     }
@@ -99,7 +97,6 @@ namespace Android.Nfc
 {
     public class NdefRecord : Java.Lang.Object
     {
-        public const short TnfMimeMedia = 2;
         readonly byte[] payload;
         NdefRecord(string type, byte[] payload) { MimeType = type; this.payload = payload; }
         public string MimeType { get; }
@@ -124,11 +121,9 @@ namespace Android.Nfc
     {
         public const string ActionNdefDiscovered = "android.nfc.action.NDEF_DISCOVERED";
         public const string ActionTagDiscovered = "android.nfc.action.TAG_DISCOVERED";
-        public const string ActionTechDiscovered = "android.nfc.action.TECH_DISCOVERED";
         public const string ExtraNdefMessages = "android.nfc.extra.NDEF_MESSAGES";
         public const string ExtraTag = "android.nfc.extra.TAG";
         internal const string AppMime = "application/vnd.xamarin.dalnetixgt";
-        public bool IsEnabled => true;
         public static NfcAdapter GetDefaultAdapter(Context context) => new NfcAdapter();
         public void EnableForegroundDispatch(Android.App.Activity activity, Android.App.PendingIntent intent, IntentFilter[] filters, string[][] techLists) => Phone.Current.NfcForeground.Add(activity);
         public void DisableForegroundDispatch(Android.App.Activity activity) => Phone.Current.NfcForeground.Remove(activity);
@@ -143,8 +138,6 @@ namespace Android.Nfc.Tech
         readonly Tag tag;
         Ndef(Tag tag) { this.tag = tag; }
         public static Ndef Get(Tag tag) => tag == null ? null : new Ndef(tag);
-        public bool IsWritable => true;
-        public int MaxSize => 8192;
         public void Connect() { }
         public void Close() { }
         public void WriteNdefMessage(NdefMessage msg)
@@ -164,8 +157,6 @@ namespace Android.Locations
         public string Provider { get; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public float Accuracy { get; set; }
-        public long Time { get; set; } = Java.Lang.JavaSystem.CurrentTimeMillis();
     }
 }
 
@@ -183,9 +174,6 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.All)]
     public sealed class GeneratedEnumAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class RegisterAttribute : Attribute { public RegisterAttribute(string name) { } }
-
     public static class ResourceIdManager
     {
         public static void UpdateIdValues() { }
@@ -197,8 +185,6 @@ namespace Android.Util
     public static class Log
     {
         public static int Debug(string tag, string msg) { Console.WriteLine($"D/{tag}: {msg}"); return 0; }
-        public static int Info(string tag, string msg) { Console.WriteLine($"I/{tag}: {msg}"); return 0; }
-        public static int Error(string tag, string msg) { Console.WriteLine($"E/{tag}: {msg}"); return 0; }
     }
 }
 

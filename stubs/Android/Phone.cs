@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -154,14 +155,14 @@ namespace Stubs
             public void OnNext(T value) => next(value);
         }
 
-        /// <summary>Waits until nothing ran on the UI thread and no request was open for a short while.</summary>
+        /// <summary>Waits until nothing ran on the UI thread, no request was open and no background work was queued for a short while.</summary>
         public void WaitQuiet(double maxSeconds = 5)
         {
             var end = DateTime.UtcNow.AddSeconds(maxSeconds);
             while (DateTime.UtcNow < end)
             {
                 Thread.Sleep(50);
-                if (httpInFlight > 0 || queue.Count > 0) { Touch(); continue; }
+                if (httpInFlight > 0 || queue.Count > 0 || ThreadPool.PendingWorkItemCount > 0) { Touch(); continue; }
                 if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastBusy)).TotalMilliseconds > 350) return;
             }
         }
@@ -490,8 +491,8 @@ namespace Stubs
                         var intent = words[0] == "start"
                             ? new Intent(Application.Context, App.GetTypes().First(t => t.Name == words[1] && typeof(Activity).IsAssignableFrom(t)))
                             : new Intent(words[1]);
-                        foreach (var kv in words.Skip(2).Select(w => w.Split('=', 2)))
-                            intent.PutExtra(kv[0], kv.Length > 1 ? kv[1] : "");
+                        foreach (Match kv in Regex.Matches(rest(2), @"(\w+)=(.*?)(?=\s+\w+=|$)"))
+                            intent.PutExtra(kv.Groups[1].Value, kv.Groups[2].Value);
                         Post(() => Launch(intent, null, -1));
                         break;
                     case "broadcast":
@@ -578,7 +579,6 @@ namespace Stubs
             Context.ConnectivityService => new Android.Net.ConnectivityManager(),
             Context.NotificationService => new NotificationManager(),
             Context.ActivityService => new ActivityManager(),
-            Context.AlarmService => new AlarmManager(),
             _ => null
         };
     }

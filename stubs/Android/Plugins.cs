@@ -21,7 +21,6 @@ namespace Plugin.Geolocator.Abstractions
         public double Latitude { get; set; }
         public double Longitude { get; set; }
         public double Accuracy { get; set; }
-        public DateTimeOffset Timestamp { get; set; } = DateTimeOffset.Now;
     }
 
     public interface IGeolocator
@@ -89,7 +88,6 @@ namespace Plugin.Connectivity.Abstractions
 
     public interface IConnectivity
     {
-        bool IsConnected { get; }
         event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
     }
 }
@@ -119,7 +117,6 @@ namespace Plugin.Connectivity
         sealed class PhoneConnectivity : IConnectivity
         {
             public Phone Owner;
-            public bool IsConnected => Phone.Current.NetworkOn;
             public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
             public void Raise(bool connected) => ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = connected });
         }

@@ -11,8 +11,7 @@ using Stubs;
 namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
-    [Flags] public enum SoftInput { AdjustResize = 16, AdjustPan = 32, StateHidden = 2 }
-    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128 }
+    [Flags] public enum SoftInput { AdjustResize = 16 }
 
     public class View : Java.Lang.Object
     {
@@ -40,8 +39,6 @@ namespace Android.Views
         public virtual View FindViewById(int id) => Id == id ? this : null;
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
         public void SetBackgroundResource(int resid) { }
-        public void SetBackgroundColor(Color color) { }
-        public void SetPadding(int left, int top, int right, int bottom) { }
 
         public interface IOnClickListener
         {
@@ -61,7 +58,6 @@ namespace Android.Views
             Children.Add(child);
         }
         public virtual void RemoveAllViews() => Children.Clear();
-        public void RemoveView(View child) => Children.Remove(child);
         public override View FindViewById(int id)
         {
             if (Id == id) return this;
@@ -73,7 +69,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public int Width { get; set; }
@@ -134,7 +129,6 @@ namespace Android.Views
 
     public interface IMenuItem
     {
-        int ItemId { get; }
         string TitleFormatted { get; }
     }
 }
@@ -157,7 +151,6 @@ namespace Android.Widget
     using Android.Views;
 
     public enum ToastLength { Short = 0, Long = 1 }
-    public enum Orientation { Horizontal = 0, Vertical = 1 }
 
     public class Toast : Java.Lang.Object
     {
@@ -171,10 +164,7 @@ namespace Android.Widget
     {
         public TextView(Context context) : base(context) { }
         public string Text { get; set; } = "";
-        public float TextSize { get; set; }
         public void SetTextColor(Color color) { }
-        public void SetText(string text, BufferType type) => Text = text;
-        public enum BufferType { Normal, Spannable, Editable }
     }
 
     public class EditText : TextView { public EditText(Context context) : base(context) { } }
@@ -196,7 +186,6 @@ namespace Android.Widget
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context) { }
-        public Orientation Orientation { get; set; }
         public new class LayoutParams : MarginLayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
     }
 
@@ -225,11 +214,9 @@ namespace Android.Widget
         readonly Context context;
         readonly IList<T> items;
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects) { this.context = context; items = objects ?? new List<T>(); }
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : this(context, textViewResourceId, (IList<T>)objects) { }
         public void SetDropDownViewResource(int resource) { }
         public override int Count => items.Count;
         public override T this[int position] => items[position];
-        public T GetItem(int position) => items[position];
         public override long GetItemId(int position) => position;
         public override View GetView(int position, View convertView, ViewGroup parent) => new TextView(context) { Text = items[position]?.ToString() };
     }
@@ -320,10 +307,7 @@ namespace Android.Widget
         {
             XNamespace android = "http://schemas.android.com/apk/res/android";
             foreach (var item in AppResources.Xml("menu", "Menu", menuRes).Elements("item"))
-            {
-                var id = (string)item.Attribute(android + "id");
-                Items.Add(new MenuItem(id == null ? 0 : AppResources.IdOf(id.Substring(id.IndexOf('/') + 1)), AppResources.Text((string)item.Attribute(android + "title"))));
-            }
+                Items.Add(new MenuItem(AppResources.Text((string)item.Attribute(android + "title"))));
         }
 
         public void Show()
@@ -348,8 +332,7 @@ namespace Android.Widget
 
         internal sealed class MenuItem : IMenuItem
         {
-            public MenuItem(int id, string title) { ItemId = id; TitleFormatted = title; }
-            public int ItemId { get; }
+            public MenuItem(string title) { TitleFormatted = title; }
             public string TitleFormatted { get; }
         }
 
@@ -357,7 +340,6 @@ namespace Android.Widget
         {
             public MenuItemClickEventArgs(IMenuItem item) { Item = item; }
             public IMenuItem Item { get; }
-            public bool Handled { get; set; }
         }
 
         public class DismissEventArgs : EventArgs { }
