@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -121,7 +120,7 @@ namespace TelbeRel
                     // not, and Scanned_Count as those the list already shows as scanned;
                     // DisplayGuardTourTagActivity compares the two to decide completion.
                     Utility.Total_Scanned = resultsList.Count;
-                    Utility.Scanned_Count = resultsList.Count(l => !string.IsNullOrEmpty(l["tag_scanned"].ToString()) && !string.IsNullOrEmpty(l["scanned_at"].ToString()));
+                    Utility.Scanned_Count = 0;
                     // An empty list counts as a finished tour, so TagStatus becomes Completed with
                     // nothing scanned.
                     if (resultsList.Count == 0)
@@ -140,6 +139,7 @@ namespace TelbeRel
                         if (!string.IsNullOrEmpty(location["tag_scanned"].ToString()) && !string.IsNullOrEmpty(location["scanned_at"].ToString()))
                         {
                             btn.SetBackgroundResource(Resource.Drawable.GTLocationSideScanned);
+                            Utility.Scanned_Count++;
                             textt.Text = "Scanned At:" + location["scanned_at"].ToString();
                             textt.SetTextColor(Android.Graphics.Color.LightGray);
                         }
