@@ -399,20 +399,24 @@ namespace TelbeRel
                                                            Utility.GetPreferences("ftpPassword"));
                     request.KeepAlive = true;
                     request.UseBinary = true;
+                    request.EnableSsl = true;
                     request.Method = WebRequestMethods.Ftp.UploadFile;
                     using (FileStream fs = System.IO.File.OpenRead(dir?.ToString() + "/" + filename))
                     {
                         var buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
                         fs.Close();
-                        Stream requestStream = request.GetRequestStream();
-                        requestStream.Write(buffer, 0, buffer.Length);
-                        requestStream.Close();
+                        using (Stream requestStream = request.GetRequestStream())
+                        {
+                            requestStream.Write(buffer, 0, buffer.Length);
+                        }
+                        request.GetResponse().Close();
                     }
                 }
             }
             catch (Exception ex)
             {
+                System.Console.WriteLine("FTP upload of " + filename + " failed: " + ex.Message);
             }
         }
         public static void UploadReportPicture(string filename, string picpath)
@@ -427,20 +431,24 @@ namespace TelbeRel
                                                            Utility.GetPreferences("ftpPassword"));
                     request.KeepAlive = true;
                     request.UseBinary = true;
+                    request.EnableSsl = true;
                     request.Method = WebRequestMethods.Ftp.UploadFile;
                     using (FileStream fs = System.IO.File.OpenRead(picpath + "/" + filename))
                     {
                         var buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
                         fs.Close();
-                        Stream requestStream = request.GetRequestStream();
-                        requestStream.Write(buffer, 0, buffer.Length);
-                        requestStream.Close();
+                        using (Stream requestStream = request.GetRequestStream())
+                        {
+                            requestStream.Write(buffer, 0, buffer.Length);
+                        }
+                        request.GetResponse().Close();
                     }
                 }
             }
             catch (Exception ex)
             {
+                System.Console.WriteLine("FTP upload of " + filename + " failed: " + ex.Message);
             }
         }
         /// <summary>
@@ -459,20 +467,24 @@ namespace TelbeRel
                                                            Utility.GetPreferences("ftpPassword"));
                     request.KeepAlive = true;
                     request.UseBinary = true;
+                    request.EnableSsl = true;
                     request.Method = WebRequestMethods.Ftp.UploadFile;
                     using (FileStream fs = System.IO.File.OpenRead(dir?.ToString() + "/" + filename))
                     {
                         var buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
                         fs.Close();
-                        Stream requestStream = request.GetRequestStream();
-                        requestStream.Write(buffer, 0, buffer.Length);
-                        requestStream.Close();
+                        using (Stream requestStream = request.GetRequestStream())
+                        {
+                            requestStream.Write(buffer, 0, buffer.Length);
+                        }
+                        request.GetResponse().Close();
                     }
                 }
             }
             catch (Exception ex)
             {
+                System.Console.WriteLine("FTP upload of " + filename + " failed: " + ex.Message);
             }
         }
 
