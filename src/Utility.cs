@@ -735,7 +735,7 @@ namespace TelbeRel
                 if (!string.IsNullOrEmpty(Utility.GetPreferences("DistCalculation")) && distance == 0)
                 {
                     string readText = System.IO.File.ReadAllText(DistancefileName);
-                    var maxVal = readText.Split('|').Where(x => !x.All(c => c == '0')).Max();
+                    var maxVal = readText.Split('|').Where(x => !x.All(c => c == '0')).Max(x => Convert.ToDouble(x));
                     Toast.MakeText(Android.App.Application.Context,
                                 "Permission Denied", ToastLength.Long).Show();
                     distance = Convert.ToDouble(maxVal);
@@ -833,8 +833,14 @@ namespace TelbeRel
                     if (locator.IsGeolocationEnabled)
                     {
                         var position = await Geolocation.GetLastKnownLocationAsync();
-                        
-                        Utility.UploadLocation(position.Latitude, position.Longitude, "On Demand");
+                        if (position == null)
+                        {
+                            // no last known location yet: wait for a fix as the other screens do
+                            var current = await locator.GetPositionAsync(TimeSpan.FromSeconds(10));
+                            Utility.UploadLocation(current.Latitude, current.Longitude, "On Demand");
+                        }
+                        else
+                            Utility.UploadLocation(position.Latitude, position.Longitude, "On Demand");
                     }
                     else
                     {

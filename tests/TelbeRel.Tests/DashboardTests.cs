@@ -147,6 +147,23 @@ public class DashboardTests
     }
 
     [Fact]
+    public void DistanceWalkedWithDataOffIsRestoredAfterRestart()
+    {
+        using var t = new TestPhone();
+        t.LogIn();
+        t.ClockIn();
+        Assert.True(t.WaitFor(() => t.Text("txtDistance") == "0Km"), t.Screen);
+        t.Do("network off");
+        t.Do("gps 44.1426 -79.3871");
+        t.Do("gps 44.6426 -79.3871");
+        t.Boot();
+        t.Do("network on");
+        t.Do("wait 3");
+        t.Do("gps 44.6426 -79.3871");
+        Assert.True(t.WaitFor(() => t.Text("txtDistance") == "111.16Km"), t.Screen);
+    }
+
+    [Fact]
     public void LogoutAsksThenClearsEverythingBackToPin()
     {
         using var t = new TestPhone();

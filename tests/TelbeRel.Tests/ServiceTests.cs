@@ -74,15 +74,20 @@ public class ServiceTests
     public void OnDemandRequestUploadsPhoneLocationAndBattery()
     {
         using var t = new TestPhone();
-        t.Do("gps 43.65 -79.38");
         t.Do("battery 57");
         BootWithListener(t);
+        // No location known yet: the app waits for the first fix.
         Request("2026-01-01 10:00:00");
+        t.Do("wait 3");
+        t.Do("gps 43.65 -79.38");
         Assert.True(t.WaitFor(() => (string)Employee()?["lat"] == "43.65"), TestPhone.State()["database"].ToString());
         var e = Employee();
         Assert.Equal(("-79.38", "57"), ((string)e["lng"], (string)e["battery"]));
         Assert.True(DateTime.TryParse((string)e["coordinatesUpdatedTimestamp"], out _), e.ToString());
         Assert.Null(e["realtimeRequestedTimestamp"]);
+        t.Do("gps 43.66 -79.39");
+        Request("2026-01-01 10:05:00");
+        Assert.True(t.WaitFor(() => (string)Employee()?["lat"] == "43.66"), TestPhone.State()["database"].ToString());
     }
 
     [Fact]
