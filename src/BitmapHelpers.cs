@@ -23,8 +23,8 @@ namespace TelbeRel
             // in order to fit the requested dimensions.
             int outHeight = options.OutHeight;
             int outWidth = options.OutWidth;
-            // Images already within the requested size are still decoded at a sample size of 3.
-            int inSampleSize = 3;
+            // Images already within the requested size are decoded at full size.
+            int inSampleSize = 1;
 
             if (outHeight > height || outWidth > width)
             {
@@ -87,6 +87,7 @@ namespace TelbeRel
                 string orientation = exif.GetAttribute(ExifInterface.TagOrientation);
 
                 Matrix matrix = new Matrix();
+                Bitmap decodedBitmap = resizedBitmap;
                 // Only orientations 1, 3, 6 and 8 update the stored angle and "ImageMode"; 4, 5
                 // and 7 rotate the bitmap but leave the previous values, and an absent tag changes
                 // nothing.
@@ -98,8 +99,6 @@ namespace TelbeRel
                         break;
                     case "3":
                         matrix.PreRotate(180);
-                        // CreateBitmap returns a new bitmap and the pre-rotation one is not
-                        // recycled here.
                         resizedBitmap = Bitmap.CreateBitmap(resizedBitmap, 0, 0, resizedBitmap.Width, resizedBitmap.Height, matrix, false);
                         matrix.Dispose();
                         Utility.imagerotation_Angle = 180;
@@ -141,6 +140,9 @@ namespace TelbeRel
                         matrix = null;
                         break;
                 }
+                // CreateBitmap returns a new bitmap; the pre-rotation one is recycled.
+                if (resizedBitmap != decodedBitmap)
+                    decodedBitmap.Recycle();
                 return resizedBitmap;
             }
             catch (IOException ex1)

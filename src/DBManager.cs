@@ -24,7 +24,8 @@ namespace TelbeRel
             // once first, or later queries fail on missing tables.
             String dbPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "lorbevel.db3");
             System.Console.WriteLine("Database already exists");
-            // Each call replaces the shared connection without closing the previous one.
+            // Each call replaces the shared connection, closing the previous one first.
+            connection?.Dispose();
             connection = new SqliteConnection("Data Source=" + dbPath);
             connection.Open();
 
@@ -46,6 +47,7 @@ namespace TelbeRel
             String dbPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "lorbevel.db3");
 
             bool dbExists = File.Exists(dbPath);
+            connection?.Dispose();
 
             if (!dbExists)
             {
@@ -189,16 +191,16 @@ namespace TelbeRel
         }
 
         /// <summary>
-        /// Uses the shared connection as it stands, without opening it first. The scalar result is
-        /// discarded, so it always returns 0 when the query succeeds.
+        /// Returns the id of the newest report, or 0 when there is none. Uses the shared connection
+        /// as it stands, without opening it first.
         /// </summary>
         public static int GetID()
         {
             int myCount = 0;
             using (var sqliteCommand = connection.CreateCommand())
             {
-                sqliteCommand.CommandText = "SELECT COUNT(*) FROM [Items] WHERE Symbol <> 'MSFT'";
-                sqliteCommand.ExecuteScalar();
+                sqliteCommand.CommandText = "SELECT IFNULL(MAX(id), 0) FROM [Reports]";
+                myCount = Convert.ToInt32(sqliteCommand.ExecuteScalar());
             }
 
             return myCount;

@@ -113,6 +113,7 @@ namespace TelbeRel
         public static Dictionary<string, string> Pathcollection = new Dictionary<string, string>();
         public static Dictionary<string, LatLng> GEOFENCE_LANDMARKS = new Dictionary<string, LatLng>();
         public static OnDemandChangeValueLisner LocationListener = new OnDemandChangeValueLisner();
+        static readonly HttpClient httpClient = new HttpClient();
 
         public enum PendingGeofenceTask { ADD, REMOVE, NONE }
 
@@ -329,13 +330,12 @@ namespace TelbeRel
         public static string RunWS(string pBaseUri, Dictionary<string, string> pValues)
         {
             string uri = pBaseUri;
-            HttpClient client = new HttpClient();
             string timestamp = GetUnixTimestamp();
             if (!string.IsNullOrEmpty(GetPreferences("supervisorKey")))
                 pValues.Add("key", GetPreferences("supervisorKey"));
 
             var json_data = pValues;
-            var data = client.PostAsync(uri, new FormUrlEncodedContent(json_data));
+            var data = httpClient.PostAsync(uri, new FormUrlEncodedContent(json_data));
             Task<string> responseTask = data.Result.Content.ReadAsStringAsync();
             return responseTask.Result;
         }
@@ -530,9 +530,12 @@ namespace TelbeRel
         {
             try
             {
+                BitmapFactory.Options bounds = new BitmapFactory.Options { InJustDecodeBounds = true };
+                BitmapFactory.DecodeFile(sourceFile, bounds);
                 BitmapFactory.Options options = new BitmapFactory.Options
                 {
-                    InSampleSize = 8,
+                    // the largest sample that leaves the bitmap no smaller than the resized image
+                    InSampleSize = (int)Math.Max(bounds.OutWidth / maxWidth, bounds.OutHeight / maxHeight),
                     InJustDecodeBounds = false,
                     InPurgeable = true
                 };
@@ -540,7 +543,7 @@ namespace TelbeRel
                 {
                     if (wideBitmap != null)
                     {
-                        System.Drawing.Size originalSize = new System.Drawing.Size((int)wideBitmap.GetBitmapInfo().Height, (int)wideBitmap.GetBitmapInfo().Width);
+                        System.Drawing.Size originalSize = new System.Drawing.Size(bounds.OutWidth, bounds.OutHeight);
                         var ratio = Math.Min(maxWidth / originalSize.Width, maxHeight / originalSize.Height);
 
                         // ensure that directory exists
@@ -561,7 +564,7 @@ namespace TelbeRel
                             var width = (int)(ratio * originalSize.Width);
                             var height = (int)(ratio * originalSize.Height);
 
-                            using (var resizedBitmap = Bitmap.CreateScaledBitmap(wideBitmap, height, width, true))
+                            using (var resizedBitmap = Bitmap.CreateScaledBitmap(wideBitmap, width, height, true))
                             {
                                 using (var fileStream = File.Create(targetFile))
                                 {
