@@ -77,6 +77,7 @@ namespace TelbeRel
         private CustomServiceConnection ServiceConnection;
 
         private event ConnectivityChangedEventHandler ConnectivityChanged;
+        private EventHandler<Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs> ConnectivityChangedHandler;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -155,8 +156,9 @@ namespace TelbeRel
 
             // Runs on every data connection change. On reconnect, the gap between the stored off
             // and on times is logged first, then both stamps are reset to MinValue so the next
-            // outage is measured from scratch. Resetting before LogMins would lose the gap.
-            Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged += async (sender, args) =>
+            // outage is measured from scratch. Resetting before LogMins would lose the gap. The
+            // handler is removed in OnDestroy, so a Dashboard opened again does not log twice.
+            ConnectivityChangedHandler = async (sender, args) =>
             {
                 if (args.IsConnected)
                 {
@@ -177,6 +179,7 @@ namespace TelbeRel
                     Utility.CreateLocalNotification(this, "Distance Calculation STOPPED, Location not detected, Turn ON your Data");
                 }
             };
+            Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged += ConnectivityChangedHandler;
 
             try
             {
@@ -261,7 +264,10 @@ namespace TelbeRel
             }
             catch (Exception ex)
             {
-                Toast.MakeText(this, "Exception:" + ex.ToString(), ToastLength.Long).Show();
+                RunOnUiThread(() =>
+                {
+                    Toast.MakeText(this, "Exception:" + ex.ToString(), ToastLength.Long).Show();
+                });
             }
         }
 
@@ -354,6 +360,7 @@ namespace TelbeRel
 
         protected override void OnResume()
         {
+            base.OnResume();
             // Without fine location permission, the user is asked for it and sent to login, and
             // the receiver is not registered.
             if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessFineLocation) != (int)Android.Content.PM.Permission.Granted)
@@ -364,7 +371,6 @@ namespace TelbeRel
             }
             else
             {
-                base.OnResume();
                 // Registered here and unregistered in OnPause, so broadcasts arrive only while the
                 // screen is in the foreground.
                 LocalBroadcastManager.GetInstance(this).RegisterReceiver(myReceiver, new IntentFilter("com.dalnetix.supervisor.broadcast"));
@@ -388,6 +394,12 @@ namespace TelbeRel
             }
             PreferenceManager.GetDefaultSharedPreferences(this).UnregisterOnSharedPreferenceChangeListener(this);
             base.OnStop();
+        }
+
+        protected override void OnDestroy()
+        {
+            Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged -= ConnectivityChangedHandler;
+            base.OnDestroy();
         }
 
         private void btnLogout_Click(Object sender, EventArgs e)
@@ -761,8 +773,9 @@ namespace TelbeRel
             // GPSAvailable shows its own message when it returns false.
             if (GPSAvailable())
             {
-                // Service is set only after the bind in OnStart completes.
-                Service.RequestLocationUpdates();
+                // Service is set only after the bind in OnStart completes; until then the
+                // Dashboard's timer asks for the updates once clocked in.
+                Service?.RequestLocationUpdates();
                 StartActivity(typeof(MileageActivity));
             }
         }
@@ -774,7 +787,7 @@ namespace TelbeRel
                 // Location updates are started here only when the service is not already running.
                 if (!IsServiceRunning(typeof(LocationUpdatesService)))
                 {
-                    Service.RequestLocationUpdates();
+                    Service?.RequestLocationUpdates();
                 }
                 StartActivity(typeof(NFCMileageActivity));
             }

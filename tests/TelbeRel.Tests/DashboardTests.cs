@@ -53,6 +53,18 @@ public class DashboardTests
     {
         using var t = new TestPhone();
         t.LogIn();
+        // After a restart, both attendance buttons tapped as the Dashboard opens, before its service is bound.
+        t.Boot();
+        t.Phone.Invoke(() =>
+        {
+            Android.App.Application.Context.StartActivity(typeof(DashboardActivity));
+            t.Phone.Post(() => t.Phone.Find("btnLocationAttendance").PerformClick());
+            t.Phone.Post(() => t.Phone.Find("btnAttendance").PerformClick());
+        });
+        Assert.True(t.WaitForScreen("NFCMileageActivity"), t.Screen);
+        t.Do("back");
+        Assert.Equal("MileageActivity", t.TopName);
+        t.Do("back");
         t.ClockIn();
         Assert.True(t.Toasted("Clocked in successfully"));
         Assert.Equal("1|Harbour Plaza", t.Pref("siteID") + "|" + t.Pref("siteName"));
@@ -124,6 +136,10 @@ public class DashboardTests
         t.Do("gps 43.68 -79.3871");
         t.Do("back");
         t.ClockIn();
+        // Left with back and opened again, the Dashboard hears each network change once.
+        t.Do("back");
+        t.Do("start LoginActivity");
+        Assert.True(t.WaitForScreen("DashboardActivity"), t.Screen);
         Assert.True(t.WaitFor(() => t.Text("txtDistance") == "0Km"), t.Screen);
         t.Do("gps 43.6426 -79.3871");
         t.Do("gps 43.6436 -79.3871");

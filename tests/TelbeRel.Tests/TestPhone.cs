@@ -50,6 +50,7 @@ public sealed class TestPhone : IDisposable
         Set("SiteReport", false);
         ((System.Collections.IList)utility.GetField("deductSecs").GetValue(null)).Clear();
         ((System.Collections.IList)utility.GetField("eventsList").GetValue(null)).Clear();
+        (DashboardActivity.Service, DashboardActivity.Bound) = (null, false);
     }
 
     /// <summary>Starts the phone again on the same data folder, as after a restart (a new process).</summary>
