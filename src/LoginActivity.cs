@@ -81,7 +81,7 @@ namespace TelbeRel
             }
 
             bootreceiver = new BootReceiver();
-            bootintentfilter = new IntentFilter("BOOT_COMPLETED");
+            bootintentfilter = new IntentFilter(Intent.ActionBootCompleted);
             shutdownreceiver = new ShutdownReceiver();
             shutdownintentfilter = new IntentFilter(Intent.ActionShutdown);
 
@@ -195,6 +195,13 @@ namespace TelbeRel
                     txtPassword.Text = Utility.GetPreferences("supervisorPassword");
                 }
             }
+        }
+
+        protected override void OnPause()
+        {
+            UnregisterReceiver(bootreceiver);
+            UnregisterReceiver(shutdownreceiver);
+            base.OnPause();
         }
 
         private void LblForgotPassword_Click(object sender, EventArgs e)
@@ -486,6 +493,14 @@ namespace TelbeRel
                                     Finish();
                                     StartActivity(typeof(LoginActivity));
                                 }
+                                else
+                                {
+                                    StopAnimation();
+                                    RunOnUiThread(() =>
+                                    {
+                                        ShowAlert("An error occurred, please try again later");
+                                    });
+                                }
                             }
                             else if (result[0] == "422")
                             {
@@ -496,6 +511,14 @@ namespace TelbeRel
                                 RunOnUiThread(() =>
                                 {
                                     Toast.MakeText(this, message, ToastLength.Long).Show();
+                                });
+                            }
+                            else
+                            {
+                                StopAnimation();
+                                RunOnUiThread(() =>
+                                {
+                                    ShowAlert("An error occurred, please try again later");
                                 });
                             }
                         }

@@ -48,6 +48,7 @@ namespace Android.Content
             Phone.Register(this, receiver, filter, false);
             return null;
         }
+        public void UnregisterReceiver(BroadcastReceiver receiver) => Phone.Unregister(receiver, false);
         public void SendBroadcast(Intent intent) => Phone.Broadcast(intent, false);
         public bool DeleteDatabase(string name)
         {

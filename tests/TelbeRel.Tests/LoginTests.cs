@@ -46,6 +46,15 @@ public class LoginTests
         t.Do("dialog I Agree");
         t.Do("click btnSubmit");
         Assert.True(t.Toasted("Pin cannot be left blanked!"));
+        // A project request answered with neither 200 nor 422 (here a 404) ends the wait with a message.
+        var projectUrl = typeof(LoginActivity).Assembly.GetType("TelbeRel.Utility").GetField("PROJECT_URL");
+        var url = projectUrl.GetValue(null);
+        projectUrl.SetValue(null, url + "wrong/");
+        t.Do("type txtPin 1234");
+        t.Do("click btnSubmit");
+        projectUrl.SetValue(null, url);
+        Assert.True(t.WaitFor(() => t.Screen.Contains("An error occurred, please try again later")), t.Screen);
+        Assert.False(t.Shown("progressBarHolder"));
         t.Do("type txtPin 9999");
         t.Do("click btnSubmit");
         Assert.True(t.Toasted("Invalid project pin"));
