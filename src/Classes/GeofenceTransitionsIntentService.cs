@@ -53,12 +53,12 @@ namespace TelbeRel.Classes
 
             var geofencingEvent = GeofencingEvent.FromIntent(intent);
 
-            // On error the message is looked up but not shown, and nothing is recorded or
-            // uploaded.
+            // On error the message is logged, and nothing is recorded or uploaded.
             if (geofencingEvent.HasError)
             {
                 var errorMsg =
                     GeofenceErrorMessages.GetErrorString(this, geofencingEvent.ErrorCode);
+                Android.Util.Log.Error(TAG, errorMsg);
 
                 return;
             }
@@ -136,8 +136,8 @@ namespace TelbeRel.Classes
                     parameters["site_id"] = siteId;
                     parameters["message"] = (geofenceTransition == Android.Gms.Location.Geofence.GeofenceTransitionEnter) ? "Enter" : "Exit";
                     // Throws if the event carries no location; the catch then shows a toast.
-                    parameters["latitude"] = location.Latitude.ToString();
-                    parameters["longitude"] = location.Longitude.ToString();
+                    parameters["latitude"] = location.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    parameters["longitude"] = location.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                     Utility.SetPreferences("geofenceTransition", geofenceTransition.ToString());
 

@@ -185,6 +185,7 @@ namespace Android.Util
     public static class Log
     {
         public static int Debug(string tag, string msg) { Console.WriteLine($"D/{tag}: {msg}"); return 0; }
+        public static int Error(string tag, string msg) { Console.WriteLine($"E/{tag}: {msg}"); return 0; }
     }
 }
 

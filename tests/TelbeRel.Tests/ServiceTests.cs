@@ -102,6 +102,8 @@ public class ServiceTests
         using var t = new TestPhone();
         t.LogIn();
         t.ClockIn();
+        // A phone whose language writes decimals with a comma.
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
         t.Do("geofence exit 43.65 -79.40");
         Assert.True(t.WaitFor(() => t.Pref("geofence") == "exit"), t.Screen);
         Assert.Contains(t.Phone.Notifications, n => n.EndsWith("SHIFT TIMER STOPPED, Jobsite location changed, Go back to your site"));

@@ -135,5 +135,9 @@ public sealed class TestPhone : IDisposable
         return file;
     }
 
-    public void Dispose() => Phone.Shutdown();
+    public void Dispose()
+    {
+        Phone.Shutdown();
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null;
+    }
 }
