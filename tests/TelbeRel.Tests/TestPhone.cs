@@ -50,6 +50,7 @@ public sealed class TestPhone : IDisposable
         Set("SiteReport", false);
         ((System.Collections.IList)utility.GetField("deductSecs").GetValue(null)).Clear();
         ((System.Collections.IList)utility.GetField("eventsList").GetValue(null)).Clear();
+        (DashboardActivity.Service, DashboardActivity.Bound) = (null, false);
     }
 
     /// <summary>Starts the phone again on the same data folder, as after a restart (a new process).</summary>
@@ -134,5 +135,9 @@ public sealed class TestPhone : IDisposable
         return file;
     }
 
-    public void Dispose() => Phone.Shutdown();
+    public void Dispose()
+    {
+        Phone.Shutdown();
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null;
+    }
 }
