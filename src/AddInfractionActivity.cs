@@ -32,8 +32,8 @@ namespace TelbeRel
         private ProgressBar pbLoader;
         private Button btnSubmit;
         /// <summary>
-        /// Maps guard display name to guard ID; names are the keys, so two guards with the same
-        /// name make Add throw and the guard list load stops there.
+        /// Maps guard display name to guard ID; names are the keys, so a guard whose name is
+        /// already listed is shown with its ID after the name.
         /// </summary>
         private Dictionary<string, string> guarddict = new Dictionary<string, string>();
         private List<System.Collections.Generic.KeyValuePair<string, string>> guards;
@@ -150,7 +150,12 @@ namespace TelbeRel
                 }
                 foreach (var item in listItems)
                 {
-                    guarddict.Add(item["name"].ToString(), item["guard_id"].ToString());
+                    string name = item["name"].ToString();
+                    if (guarddict.ContainsKey(name))
+                    {
+                        name += " (" + item["guard_id"].ToString() + ")";
+                    }
+                    guarddict.Add(name, item["guard_id"].ToString());
                     guards = new List<System.Collections.Generic.KeyValuePair<string, string>>();
                     guards.Add(new System.Collections.Generic.KeyValuePair<string, string>(item["name"].ToString(), item["guard_id"].ToString()));
                 }
@@ -258,7 +263,7 @@ namespace TelbeRel
                 // handles both insert and update.
                 parameters.Add("infraction_id", infractionid);
                 // The request runs on a background task; the button stays disabled until the
-                // activity is replaced.
+                // activity is replaced, or until a failed request enables it again.
                 Task.Run(() =>
                 {
                     try
@@ -271,7 +276,8 @@ namespace TelbeRel
                         JObject message = JsonConvert.DeserializeObject<JObject>(finalResult);
 
                         // Any JSON reply counts as done, and the list is reopened for the site;
-                        // its "msg" text is shown whatever it says.
+                        // its "msg" text is shown whatever it says. An empty reply or a failed
+                        // request keeps the form open.
                         if (message != null)
                         {
                             string toastmsg = message["msg"].ToString();
@@ -287,11 +293,25 @@ namespace TelbeRel
                                 Toast.MakeText(this, toastmsg, ToastLength.Long).Show();
                             });
                         }
+                        else
+                        {
+                            RunOnUiThread(() =>
+                            {
+                                pbLoader.Visibility = ViewStates.Gone;
+                                btnSubmit.Enabled = true;
+                                ShowAlert("An error occurred, please try again later");
+                            });
+                        }
 
                     }
                     catch (Exception ex)
                     {
-
+                        RunOnUiThread(() =>
+                        {
+                            pbLoader.Visibility = ViewStates.Gone;
+                            btnSubmit.Enabled = true;
+                            ShowAlert("An error occurred, please try again later");
+                        });
                     }
                 });
             }

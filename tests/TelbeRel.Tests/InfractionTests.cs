@@ -44,15 +44,15 @@ public class InfractionTests
         t.Do("click btnAddInfraction");
         Assert.True(t.WaitForScreen("AddInfractionActivity"), t.Screen);
         Assert.Equal("Add Infraction", t.Text("lblLabel"));
-        t.Do("select sItemGuardName 2");
+        t.Do("select sItemGuardName 4");   // the second John Guard
         t.Do("type txtInfraction Sleeping on duty");
         t.Do("type txtComents Found asleep at the gate");
         Submit(t, "InfractionListActivity");
         Assert.True(t.Toasted("Infraction saved successfully"));
         Assert.True(t.WaitFor(() => Row(t, 1) != null), t.Screen);
         var added = (JObject)Infractions().Single(i => (string)i["infraction"] == "Sleeping on duty");
-        Assert.Equal(new[] { "Mary Guard", "Sleeping on duty", (string)added["date"] }, Row(t, 1));
-        Assert.Equal(new[] { "502", "1", "101", "Found asleep at the gate" },
+        Assert.Equal(new[] { "John Guard", "Sleeping on duty", (string)added["date"] }, Row(t, 1));
+        Assert.Equal(new[] { "504", "1", "101", "Found asleep at the gate" },
             new[] { "guard_id", "site_id", "patrol_site_id", "comments" }.Select(k => (string)added[k]));
     }
 
@@ -77,6 +77,11 @@ public class InfractionTests
         Assert.Equal("AddInfractionActivity", t.TopName);
         Assert.True(t.Phone.Invoke(() => t.Phone.Find("btnSubmit").Enabled));
         Assert.Equal(2, Infractions().Count);
+        t.Do("type txtComents Asleep");
+        TestPhone.StopServer();
+        t.Do("click btnSubmit");
+        Assert.True(t.WaitFor(() => Alerted(t, "An error occurred, please try again later")), t.Screen);
+        Assert.True(t.Phone.Invoke(() => t.Phone.Find("btnSubmit").Enabled) && !t.Shown("progressbar"), t.Screen);
     }
 
     [Fact]
@@ -109,6 +114,11 @@ public class InfractionTests
         Assert.Contains("[dialog] Are you sure you want to Delete Record?", t.Screen);
         t.Do("dialog Cancel");
         Assert.Equal(2, Infractions().Count);
+        TestPhone.StopServer();
+        t.Do("click button_delete_infraction row 0");
+        t.Do("dialog Delete");
+        Assert.True(t.Toasted("An error occurred, please try again later"));
+        TestPhone.StartServer();
         t.Do("click button_delete_infraction row 0");
         t.Do("dialog Delete");
         Assert.True(t.Toasted("Infraction removed successfully"));

@@ -30,11 +30,20 @@ public sealed class TestPhone : IDisposable
     public TestPhone()
     {
         Phone.Current?.Shutdown();
-        server?.StopAsync().Wait();
-        server = OfficeServer.Create(Url);
-        server.StartAsync().Wait();
+        StopServer();
+        StartServer();
         if (Directory.Exists(Data)) Directory.Delete(Data, true);
         Boot();
+    }
+
+    /// <summary>Stops the office server, so the app's calls fail as when it cannot be reached.</summary>
+    public static void StopServer() => server?.StopAsync().Wait();
+
+    /// <summary>Starts the office server again, with the seed state.</summary>
+    public static void StartServer()
+    {
+        server = OfficeServer.Create(Url);
+        server.StartAsync().Wait();
     }
 
     /// <summary>The app's process-wide state, as a new process would have it.</summary>

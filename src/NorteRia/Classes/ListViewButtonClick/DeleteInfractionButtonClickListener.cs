@@ -74,7 +74,8 @@ namespace NorteRia.Classes.ListViewButtonClick
                             JObject message = JsonConvert.DeserializeObject<JObject>(result);
                             // Only a non-null JSON reply leads on; the list is rebuilt by
                             // restarting its activity with the site ID as a JSON string, matching
-                            // how the list reads it.
+                            // how the list reads it. Any other reply or a failed request is told
+                            // to the user.
                             if (message != null)
                             {
                                 string toastmsg = message["msg"].ToString();
@@ -90,10 +91,20 @@ namespace NorteRia.Classes.ListViewButtonClick
                                     infractionadapter.NotifyDataSetChanged();
                                 });
                             }
+                            else
+                            {
+                                activity.RunOnUiThread(() =>
+                                {
+                                    Toast.MakeText(activity, "An error occurred, please try again later", ToastLength.Short).Show();
+                                });
+                            }
                         }
                         catch (Exception ex)
                         {
-
+                            activity.RunOnUiThread(() =>
+                            {
+                                Toast.MakeText(activity, "An error occurred, please try again later", ToastLength.Short).Show();
+                            });
                         }
                     });
                 });
