@@ -60,7 +60,7 @@ namespace TelbeRel
 
 		private bool Validate()
 		{
-			if (string.IsNullOrEmpty(txtReply.Text))
+			if (string.IsNullOrWhiteSpace(txtReply.Text))
 			{
 				Toast.MakeText(this, "Please enter a valid reply!", ToastLength.Short).Show();
 				return false;
@@ -76,8 +76,7 @@ namespace TelbeRel
 					return;
 
 				// The network call runs off the UI thread. Exceptions thrown inside this task are
-				// not caught by the catch below, which only covers failures before the task
-				// starts.
+				// caught inside it; the catch below only covers failures before the task starts.
 				var t = System.Threading.Tasks.Task.Run(() =>
 				{
 					RunOnUiThread(() =>
@@ -85,26 +84,47 @@ namespace TelbeRel
 						pbLoader.Visibility = Android.Views.ViewStates.Visible;
 						btnSubmit.Visibility = Android.Views.ViewStates.Gone;
 					});
-					Dictionary<string, string> data = new Dictionary<string, string>();
-
-					// txtReply.Text is read from the worker thread. Validate has already rejected
-					// an empty reply, but a reply of only spaces is still sent as an empty string.
-					data["message"] = txtReply.Text.Trim();
-					data["site_id"] = Utility.GetPreferences("siteID");
-					data["guard_id"] = Utility.GetPreferences("supervisorID");
-
-					string URL = Utility.GetPreferences("wsURL") + "save_push_notification_reply";
-					string result = Utility.RunWS(URL, data);
-					// The parsed response is never checked. Any reply that parses counts as
-					// success and returns the user to the dashboard.
-					JObject resultData = JsonConvert.DeserializeObject<JObject>(result);
-					RunOnUiThread(() =>
+					try
 					{
-						pbLoader.Visibility = Android.Views.ViewStates.Gone;
-						Toast.MakeText(this, "Reply saved successfully", ToastLength.Short).Show();
-						StartActivity(typeof(DashboardActivity));
-				
-					});
+						Dictionary<string, string> data = new Dictionary<string, string>();
+
+						// txtReply.Text is read from the worker thread. Validate has already
+						// rejected an empty or blank reply.
+						data["message"] = txtReply.Text.Trim();
+						data["site_id"] = Utility.GetPreferences("siteID");
+						data["guard_id"] = Utility.GetPreferences("supervisorID");
+
+						string URL = Utility.GetPreferences("wsURL") + "save_push_notification_reply";
+						string result = Utility.RunWS(URL, data);
+						// A reply without "msg" or "status" throws here and ends in the error
+						// message below.
+						JObject resultData = JsonConvert.DeserializeObject<JObject>(result);
+						string message = resultData["msg"].ToString();
+						string status = resultData["status"].ToString();
+						RunOnUiThread(() =>
+						{
+							pbLoader.Visibility = Android.Views.ViewStates.Gone;
+							if (status != "False")
+							{
+								Toast.MakeText(this, "Reply saved successfully", ToastLength.Short).Show();
+								StartActivity(typeof(DashboardActivity));
+							}
+							else
+							{
+								Toast.MakeText(this, message, ToastLength.Short).Show();
+								btnSubmit.Visibility = Android.Views.ViewStates.Visible;
+							}
+						});
+					}
+					catch (Exception)
+					{
+						RunOnUiThread(() =>
+						{
+							pbLoader.Visibility = Android.Views.ViewStates.Gone;
+							btnSubmit.Visibility = Android.Views.ViewStates.Visible;
+							Toast.MakeText(this, "An error occurred, please try again later", ToastLength.Short).Show();
+						});
+					}
 				});
 
 			}

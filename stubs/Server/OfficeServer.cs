@@ -363,6 +363,8 @@ public static class OfficeServer
             var name = path[(path.LastIndexOf('/') + 1)..];
             Post(path, f =>
             {
+                // A reply is taken from a known supervisor only, as the wssp calls are.
+                if (name == "save_push_notification_reply" && s.Supervisor(f["guard_id"]) == null) return Fail("Unknown supervisor");
                 if (!s.Logs.TryGetValue(name, out var log)) s.Logs[name] = log = new();
                 log.Add(new Dictionary<string, string>(f.Fields) { ["logged_at"] = s.Now() });
                 Console.WriteLine($"LOGGED {name}: {f}");

@@ -37,6 +37,11 @@ public class ServiceTests
         Assert.True(t.Toasted("Please enter a valid reply!"));
         Assert.Null(Log("save_push_notification_reply"));
         t.Do("type txtReply On my way");
+        TestPhone.StopServer();
+        t.Do("click btnSubmit");
+        Assert.True(t.Toasted("An error occurred, please try again later"));
+        Assert.True(t.Shown("btnSubmit") && !t.Shown("pbLoader"), t.Screen);
+        TestPhone.StartServer();
         t.Do("click btnSubmit");
         Assert.True(t.Toasted("Reply saved successfully"));
         Assert.True(t.WaitForScreen("DashboardActivity"), t.Screen);
@@ -57,6 +62,19 @@ public class ServiceTests
         t.Do("click btnSubmit");
         Assert.True(t.WaitFor(() => Log("save_push_notification_reply") != null), t.Screen);
         Assert.Equal("", (string)Log("save_push_notification_reply")[0]["site_id"]);
+    }
+
+    [Fact]
+    public void ReplyRefusedByTheOfficeStaysOpen()
+    {
+        using var t = new TestPhone();
+        t.LogIn("super1", "wrong", "LoginActivity");
+        Assert.True(t.Toasted("Incorrect username or password"));
+        t.Do("action .Activities.PushNotificationReplyActivity");
+        t.Do("type txtReply Noted");
+        t.Do("click btnSubmit");
+        Assert.True(t.Toasted("Unknown supervisor"));
+        Assert.True(t.Shown("btnSubmit") && t.TopName == "PushNotificationReplyActivity", t.Screen);
     }
 
     /// <summary>Logs in, lets the Dashboard fetch the Firebase settings, then reboots the phone's listener.</summary>
