@@ -7,6 +7,7 @@ using Newtonsoft.Json.Linq;
 using Plugin.Geolocator;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace TelbeRel
@@ -81,8 +82,8 @@ namespace TelbeRel
                 Utility.InitializeTimer();
                 Utility.SetClockInDateTime(DateTime.Now);
                 Utility.distance = 0;
-                Utility.lat1 = Convert.ToDouble(latitude);
-                Utility.lon1 = Convert.ToDouble(longitude);
+                Utility.lat1 = Convert.ToDouble(latitude, CultureInfo.InvariantCulture);
+                Utility.lon1 = Convert.ToDouble(longitude, CultureInfo.InvariantCulture);
                 Utility.SetPreferences("DistCalculation", "");
                 Utility.SetPreferences("loginStatus", "in");
                 Utility.SetPreferences("siteID", jsonObject["site_id"].ToString());
@@ -100,7 +101,7 @@ namespace TelbeRel
             parameters["site_id"] = Utility.GetPreferences("siteID");
             parameters["lat"] = latitude;
             parameters["lng"] = longitude;
-            parameters["distance_covered"] = Utility.distance.ToString();
+            parameters["distance_covered"] = Utility.distance.ToString(CultureInfo.InvariantCulture);
             Send("clock_out", parameters, jsonObject =>
             {
                 Utility.SetPreferences("loginStatus", "out");
@@ -164,11 +165,11 @@ namespace TelbeRel
 
                             if (clockIn)
                             {
-                                ClockIn(position.Latitude.ToString(), position.Longitude.ToString());
+                                ClockIn(position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture));
                             }
                             else
                             {
-                                ClockOut(position.Latitude.ToString(), position.Longitude.ToString());
+                                ClockOut(position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture));
                             }
                         }
                         catch (Exception ex)

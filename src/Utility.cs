@@ -876,8 +876,8 @@ namespace TelbeRel
                     string key = Utility.GetPreferences("ForebaseClientKey").ToString();
                     var coordinates = new Java.Util.HashMap();
 
-                    coordinates.Put("lat", latitude.ToString());
-                    coordinates.Put("lng", longitude.ToString());
+                    coordinates.Put("lat", latitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    coordinates.Put("lng", longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     coordinates.Put("battery", CrossBattery.Current.RemainingChargePercent.ToString());
 
                     // GET CURRENT DATE AND TIME SINCE COORDINATES UPDATE TIME WILL BE THE SAME TIME WHICH WE WILL DISPLAY IN DASHBOARD
@@ -977,8 +977,8 @@ namespace TelbeRel
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
 
                 string wsurl = Utility.GetPreferences("wsspURL") + "save_location";
-                parameters["latitude"] = position.Latitude.ToString();
-                parameters["longitude"] = position.Longitude.ToString();
+                parameters["latitude"] = position.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                parameters["longitude"] = position.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 parameters["site_id"] = GetPreferences("siteID");
                 parameters["guard_id"] = GetPreferences("supervisorID");
 

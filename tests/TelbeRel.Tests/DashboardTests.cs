@@ -65,10 +65,12 @@ public class DashboardTests
         t.Do("back");
         Assert.Equal("MileageActivity", t.TopName);
         t.Do("back");
+        // A phone whose language writes decimals with a comma still sends them with a dot.
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
         t.ClockIn();
         Assert.True(t.Toasted("Clocked in successfully"));
         Assert.Equal("1|Harbour Plaza", t.Pref("siteID") + "|" + t.Pref("siteName"));
-        Assert.Equal("1", (string)LastClock()["site_id"]);
+        Assert.Equal("1|43.6426", (string)LastClock()["site_id"] + "|" + LastClock()["lat"]);
 
         t.Do("click btnLocationAttendance");
         Assert.True(t.WaitForScreen("MileageActivity"), t.Screen);
@@ -78,6 +80,7 @@ public class DashboardTests
         Assert.True(t.WaitForScreen("DashboardActivity"), t.Screen);
         Assert.Equal("out||", $"{t.Pref("loginStatus")}|{t.Pref("siteID")}|{t.Pref("siteName")}");
         Assert.NotEqual("", (string)LastClock()["clocked_out_at"]);
+        Assert.Equal("-79.3871", (string)LastClock()["out_lng"]);
     }
 
     [Fact]

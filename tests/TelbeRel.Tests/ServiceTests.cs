@@ -94,6 +94,8 @@ public class ServiceTests
         using var t = new TestPhone();
         t.Do("battery 57");
         BootWithListener(t);
+        // A phone whose language writes decimals with a comma.
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
         // No location known yet: the app waits for the first fix.
         Request("2026-01-01 10:00:00");
         t.Do("wait 3");
