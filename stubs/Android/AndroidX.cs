@@ -110,6 +110,8 @@ namespace AndroidX.RecyclerView.Widget
             Rebuild();
         }
 
+        public Adapter GetAdapter() => adapter;
+
         internal void Rebuild()
         {
             Children.Clear();

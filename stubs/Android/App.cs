@@ -11,7 +11,7 @@ using Stubs;
 
 namespace Android.App
 {
-    public enum Result { Ok = -1 }
+    public enum Result { Ok = -1, Canceled = 0 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute

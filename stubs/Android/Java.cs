@@ -29,6 +29,7 @@ namespace Java.IO
         public File(string path) { Path = path; }
         public File(File dir, string name) : this(System.IO.Path.Combine(dir?.Path ?? "", name)) { }
         public string Path { get; }
+        public string Name => System.IO.Path.GetFileName(Path);
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
         public bool Mkdirs() { System.IO.Directory.CreateDirectory(Path); return true; }

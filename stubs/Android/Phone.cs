@@ -521,6 +521,13 @@ namespace Stubs
 
         void Back()
         {
+            if (PendingCapture is { } capture)
+            {
+                PendingCapture = null;
+                Print("[camera] cancelled");
+                capture.activity.DoActivityResult(capture.code, Result.Canceled, null);
+                return;
+            }
             lock (Dialogs)
             {
                 var d = Dialogs.LastOrDefault();
