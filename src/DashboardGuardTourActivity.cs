@@ -41,12 +41,13 @@ namespace TelbeRel
 
             SetContentView(Resource.Layout.DashboardGuardTour);
 
-            // Redirect when no clock-in site is stored, but execution carries on below, so the
-            // list is still requested with whatever ids the intent carries.
+            // Redirect when no clock-in site is stored; this screen closes and requests nothing.
             if (string.IsNullOrEmpty(Utility.GetPreferences("siteID")))
             {
                 Toast.MakeText(this, "Please clock-in first to use Guard Tour System", ToastLength.Long).Show();
                 StartActivity(typeof(DashboardActivity));
+                Finish();
+                return;
             }
 
             btnLayout = FindViewById<LinearLayout>(Resource.Id.btnLayout);
@@ -89,15 +90,16 @@ namespace TelbeRel
         protected override void OnResume()
         {
             base.OnResume();
-            // Shows the spinner again on resume, but nothing here hides it except the end of a
-            // FetchLocations run, which happens only from OnCreate.
-            pbLoading.Visibility = ViewStates.Visible;
+            // Shows the spinner again on resume only while the list is still loading; the end of
+            // the FillLocations run from OnCreate hides it and the loading label.
+            if (lblLoading.Visibility == ViewStates.Visible)
+                pbLoading.Visibility = ViewStates.Visible;
         }
 
         private void FillLocations()
         {
-            // This try only guards building the request; exceptions inside the background task
-            // below are not caught here and are lost with the task.
+            // This try guards building the request; the background task below catches its own
+            // failures, hides the spinner and shows an error.
             try
             {
                 Dictionary<string, string> parameters = new Dictionary<string, string>
@@ -113,75 +115,87 @@ namespace TelbeRel
                 // marshalled back through RunOnUiThread.
                 System.Threading.Tasks.Task.Run(() =>
                 {
-                    string url = Utility.GetPreferences("wsspURL") + "patrol_scan_locations";
-                    string results = Utility.RunWS(url, parameters);
-                    List<JObject> resultsList = JsonConvert.DeserializeObject<List<JObject>>(results);
-                    // Total_Scanned is taken as the count of all returned locations, scanned or
-                    // not, and Scanned_Count as those the list already shows as scanned;
-                    // DisplayGuardTourTagActivity compares the two to decide completion.
-                    Utility.Total_Scanned = resultsList.Count;
-                    Utility.Scanned_Count = 0;
-                    // An empty list counts as a finished tour, so TagStatus becomes Completed with
-                    // nothing scanned.
-                    if (resultsList.Count == 0)
+                    try
                     {
-                        Utility.SetPreferences("TagStatus", "Completed");
-                    }
-
-                    foreach (JObject location in resultsList)
-                    {
-                        Button btn = new Button(this);
-                        btn.Text = location["patrol_location_name"].ToString();
-                        TextView textt = new TextView(this);
-                        // A location counts as scanned only when both tag_scanned and scanned_at
-                        // are non-empty; a null JSON value gives "" from ToString and counts as
-                        // empty.
-                        if (!string.IsNullOrEmpty(location["tag_scanned"].ToString()) && !string.IsNullOrEmpty(location["scanned_at"].ToString()))
+                        string url = Utility.GetPreferences("wsspURL") + "patrol_scan_locations";
+                        string results = Utility.RunWS(url, parameters);
+                        List<JObject> resultsList = JsonConvert.DeserializeObject<List<JObject>>(results);
+                        // Total_Scanned is taken as the count of all returned locations, scanned or
+                        // not, and Scanned_Count as those the list already shows as scanned;
+                        // DisplayGuardTourTagActivity compares the two to decide completion.
+                        Utility.Total_Scanned = resultsList.Count;
+                        Utility.Scanned_Count = 0;
+                        // An empty list counts as a finished tour, so TagStatus becomes Completed with
+                        // nothing scanned.
+                        if (resultsList.Count == 0)
                         {
-                            btn.SetBackgroundResource(Resource.Drawable.GTLocationSideScanned);
-                            Utility.Scanned_Count++;
-                            textt.Text = "Scanned At:" + location["scanned_at"].ToString();
-                            textt.SetTextColor(Android.Graphics.Color.LightGray);
-                        }
-                        else
-                        {
-                            btn.SetBackgroundResource(Resource.Drawable.GTLocationSideNotScanned);
+                            Utility.SetPreferences("TagStatus", "Completed");
                         }
 
-                        LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
-                        layoutParams.SetMargins(0, 10, 0, 10);
-                        btn.LayoutParameters = layoutParams;
-                        btn.SetTextColor(Android.Graphics.Color.White);
-                        btn.Click += Button_Click;
-                        Location loc = new Location();
-                        loc.id = location["patrol_location_id"].ToString();
-                        loc.name = location["patrol_location_name"].ToString();
-                        loc.details = location["details"].ToString();
-                        loc.picture = location["picture"].ToString();
-                        loc.nfcTag = location["nfc_tag"].ToString();
-                        loc.tagscanned = location["tag_scanned"].ToString();
-                        loc.scannedat = location["scanned_at"].ToString();
+                        foreach (JObject location in resultsList)
+                        {
+                            Button btn = new Button(this);
+                            btn.Text = location["patrol_location_name"].ToString();
+                            TextView textt = new TextView(this);
+                            // A location counts as scanned only when both tag_scanned and scanned_at
+                            // are non-empty; a null JSON value gives "" from ToString and counts as
+                            // empty.
+                            if (!string.IsNullOrEmpty(location["tag_scanned"].ToString()) && !string.IsNullOrEmpty(location["scanned_at"].ToString()))
+                            {
+                                btn.SetBackgroundResource(Resource.Drawable.GTLocationSideScanned);
+                                Utility.Scanned_Count++;
+                                textt.Text = "Scanned At:" + location["scanned_at"].ToString();
+                                textt.SetTextColor(Android.Graphics.Color.LightGray);
+                            }
+                            else
+                            {
+                                btn.SetBackgroundResource(Resource.Drawable.GTLocationSideNotScanned);
+                            }
 
-                        // The Location travels on the button so the click handler can tell which
-                        // checkpoint was pressed.
-                        btn.Tag = loc;
+                            LinearLayout.LayoutParams layoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
+                            layoutParams.SetMargins(0, 10, 0, 10);
+                            btn.LayoutParameters = layoutParams;
+                            btn.SetTextColor(Android.Graphics.Color.White);
+                            btn.Click += Button_Click;
+                            Location loc = new Location();
+                            loc.id = location["patrol_location_id"].ToString();
+                            loc.name = location["patrol_location_name"].ToString();
+                            loc.details = location["details"].ToString();
+                            loc.picture = location["picture"].ToString();
+                            loc.nfcTag = location["nfc_tag"].ToString();
+                            loc.tagscanned = location["tag_scanned"].ToString();
+                            loc.scannedat = location["scanned_at"].ToString();
 
-                        // One UI post per location; posts run in order, so buttons appear in the
-                        // order the service returned them.
+                            // The Location travels on the button so the click handler can tell which
+                            // checkpoint was pressed.
+                            btn.Tag = loc;
+
+                            // One UI post per location; posts run in order, so buttons appear in the
+                            // order the service returned them.
+                            RunOnUiThread(() =>
+                            {
+                                btnLayout.AddView(btn);
+                                // The timestamp label is added only for scanned locations, directly
+                                // under its button.
+                                if (!string.IsNullOrEmpty(location["tag_scanned"].ToString()) && !string.IsNullOrEmpty(location["scanned_at"].ToString()))
+                                    btnLayout.AddView(textt);
+                            });
+                        }
                         RunOnUiThread(() =>
                         {
-                            btnLayout.AddView(btn);
-                            // The timestamp label is added only for scanned locations, directly
-                            // under its button.
-                            if (!string.IsNullOrEmpty(location["tag_scanned"].ToString()) && !string.IsNullOrEmpty(location["scanned_at"].ToString()))
-                                btnLayout.AddView(textt);
+                            pbLoading.Visibility = ViewStates.Gone;
+                            lblLoading.Visibility = ViewStates.Gone;
                         });
                     }
-                    RunOnUiThread(() =>
+                    catch (Exception)
                     {
-                        pbLoading.Visibility = ViewStates.Gone;
-                        lblLoading.Visibility = ViewStates.Gone;
-                    });
+                        RunOnUiThread(() =>
+                        {
+                            pbLoading.Visibility = ViewStates.Gone;
+                            lblLoading.Visibility = ViewStates.Gone;
+                            Toast.MakeText(this, "An error occurred, please try again later", ToastLength.Short).Show();
+                        });
+                    }
                 });
             }
             catch (Exception) { } 

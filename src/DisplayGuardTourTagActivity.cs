@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.Net;
@@ -99,11 +100,11 @@ namespace TelbeRel
             {
                 if (IsOnline())
                 {
-                    // Catches only failures while starting the task; errors thrown inside it
-                    // (service, JSON, missing keys) are not caught and leave the spinner running.
-                    try
+                    // The try sits inside the task, so a failed call, a reply that is not JSON
+                    // or one without msg/status ends the spinner and is shown.
+                    System.Threading.Tasks.Task.Run(() =>
                     {
-                        System.Threading.Tasks.Task.Run(() =>
+                        try
                         {
                             string guardId = Utility.GetPreferences("supervisorID");
                             string siteId = Utility.GetPreferences("siteID");
@@ -147,19 +148,20 @@ namespace TelbeRel
                                 }
                                 else
                                 {
+                                    pbLoading.Visibility = ViewStates.Gone;
                                     Utility.DisplayMessage(this, msg);
                                 }
                             });
-                        });
-                    }
-                    catch (Exception e)
-                    {
-                        RunOnUiThread(() =>
+                        }
+                        catch (Exception e)
                         {
-                            pbLoading.Visibility = ViewStates.Gone;
-                            Toast.MakeText(this, e.ToString(), ToastLength.Long).Show();
-                        });
-                    }
+                            RunOnUiThread(() =>
+                            {
+                                pbLoading.Visibility = ViewStates.Gone;
+                                Toast.MakeText(this, e.ToString(), ToastLength.Long).Show();
+                            });
+                        }
+                    });
                 }
                 else
                 {
@@ -194,10 +196,11 @@ namespace TelbeRel
                             var positionresults = await locator.GetPositionAsync(TimeSpan.FromSeconds(10));
                             var position = positionresults;
 
-                            GuardTourClockIn(position.Latitude.ToString(), position.Longitude.ToString(), nfcTag);
+                            GuardTourClockIn(position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), nfcTag);
                         }
                         catch (Exception)
                         {
+                            pbLoading.Visibility = ViewStates.Gone;
                             Toast.MakeText(this, "Your location could not be determined, please try again", ToastLength.Long).Show();
                         }
                     }

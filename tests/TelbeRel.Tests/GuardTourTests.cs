@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace TelbeRel.Tests;
@@ -47,11 +48,12 @@ public class GuardTourTests
     public void ValidTagIsMarkedScannedAndTheLastCompletesTheTour()
     {
         using var t = OpenTour();
+        t.Phone.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));   // decimal comma
         Scan(t, 0, "GT-1001");
         Assert.Equal("Your location scan was successful", t.Text("lblResult"));
         Assert.True(t.Shown("imgGreenTick"));
         var scan = Assert.Single(Scans());
-        Assert.Equal("1001", (string)scan["patrol_location_id"]);
+        Assert.Equal(("1001", "43.6426"), ((string)scan["patrol_location_id"], (string)scan["lat"]));
         Assert.Equal("nfc", (string)scan["scanned_by"]);
         Assert.NotEqual("Completed", t.Pref("TagStatus"));
 
@@ -88,6 +90,14 @@ public class GuardTourTests
         Assert.Empty(Scans());
         t.Do("click btnClose");
         Assert.True(t.WaitForScreen("DashboardGuardTourActivity") && t.WaitFor(() => Row(t, 1) == "Loading Dock"), t.Screen);
+
+        // The office cannot be reached: the scan and then the list end their loading and tell the user.
+        t.Do("click btnLayout row 0");
+        TestPhone.StopServer();
+        t.Do("nfc GT-1001");
+        Assert.True(t.WaitForScreen("DisplayGuardTourTagActivity") && t.WaitFor(() => !t.Shown("pbLoading") && t.LastToast.Contains("Connection refused")), t.Screen);
+        t.Do("click btnClose");
+        Assert.True(t.WaitForScreen("DashboardGuardTourActivity") && t.WaitFor(() => !t.Shown("pbLoading") && t.LastToast == "An error occurred, please try again later"), t.Screen);
     }
 
     [Fact]
