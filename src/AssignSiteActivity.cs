@@ -45,9 +45,8 @@ namespace TelbeRel
         }
 
         /// <summary>
-        /// The service call runs on a worker thread, so this catch only sees exceptions thrown
-        /// before Task.Run returns; a failed call or a bad JSON reply inside the task is never
-        /// shown here.
+        /// The service call runs on a worker thread; a failed call or a bad JSON reply is caught
+        /// inside the task, which hides the spinner and shows an error.
         /// </summary>
         private void AccessList()
         {
@@ -62,51 +61,62 @@ namespace TelbeRel
                         pbLoader.Visibility = ViewStates.Visible;
                     });
                     
-                    Dictionary<string, string> parameters = new Dictionary<string, string>();
-                    parameters["guard_id"] = Utility.GetPreferences("supervisorID");
-                    parameters["patrol_schedule_id"] = Utility.GetPreferences("petrolScheduleID");
-
-
-                    string finalUrl = Utility.GetPreferences("wsspURL") + "sites";
-                    string result = Utility.RunWS(finalUrl, parameters);
-                    
-                    // The reply must be a JSON array of objects; a null reply leaves jsonObjects
-                    // null and the Count check throws inside the task.
-                    var jsonObjects = JsonConvert.DeserializeObject<List<JObject>>(result);
-                    // Clearing tableItems on the worker thread while the adapter is attached must
-                    // happen before the UI thread refills it, or old and new rows would mix.
-                    tableItems.Clear();
-
-                    if (jsonObjects.Count == 0)
+                    try
                     {
+                        Dictionary<string, string> parameters = new Dictionary<string, string>();
+                        parameters["guard_id"] = Utility.GetPreferences("supervisorID");
+                        parameters["patrol_schedule_id"] = Utility.GetPreferences("petrolScheduleID");
+
+
+                        string finalUrl = Utility.GetPreferences("wsspURL") + "sites";
+                        string result = Utility.RunWS(finalUrl, parameters);
+                    
+                        // The reply must be a JSON array of objects; a null reply leaves jsonObjects
+                        // null and the Count check throws inside the task.
+                        var jsonObjects = JsonConvert.DeserializeObject<List<JObject>>(result);
+                        // Clearing tableItems on the worker thread while the adapter is attached must
+                        // happen before the UI thread refills it, or old and new rows would mix.
+                        tableItems.Clear();
+
+                        if (jsonObjects.Count == 0)
+                        {
+
+                            RunOnUiThread(() =>
+                            {
+                                pbLoader.Visibility = ViewStates.Gone;
+
+                                Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
+                            });
+
+                            // On an empty list the spinner is hidden and the adapter is never
+                            // refreshed, so any rows shown before remain until the next change
+                            // notification.
+                            return;
+                        }
 
                         RunOnUiThread(() =>
                         {
+                            // The dictionary is cleared again on the UI thread so that keys 0..n-1
+                            // added below cannot clash with Add throwing on a duplicate key.
+                            Global.assignsitesdict.Clear();
+
+                            foreach (var obj in jsonObjects)
+                            {
+                                // The row's position is the count of rows already added, so a
+                                // skipped reply object leaves no gap in the keys.
+                                UpdateUI(tableItems.Count, obj);
+                            }
                             pbLoader.Visibility = ViewStates.Gone;
-
-                            Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
                         });
-
-                        // On an empty list the spinner is hidden and the adapter is never
-                        // refreshed, so any rows shown before remain until the next change
-                        // notification.
-                        return;
                     }
-
-                    RunOnUiThread(() =>
+                    catch (Exception)
                     {
-                        // The dictionary is cleared again on the UI thread so that keys 0..n-1
-                        // added below cannot clash with Add throwing on a duplicate key.
-                        Global.assignsitesdict.Clear();
-
-                        int i = 0;
-                        foreach (var obj in jsonObjects)
+                        RunOnUiThread(() =>
                         {
-                            UpdateUI(i, obj);
-                            i++;
-                        }
-                        pbLoader.Visibility = ViewStates.Gone;
-                    });
+                            pbLoader.Visibility = ViewStates.Gone;
+                            Toast.MakeText(this, "An error occurred, please try again later", ToastLength.Short).Show();
+                        });
+                    }
 
                 });
             }
@@ -150,7 +160,7 @@ namespace TelbeRel
                 var asitems = new AssignSite();
 
                 // A missing "site_id" or "site_name" field throws here, the row is skipped and the
-                // error is toasted, while later rows still get their own indexes.
+                // error is toasted; the caller then gives the next row this row's index.
                 asitems.siteID = obj["site_id"].ToString();
                 asitems.siteName = obj["site_name"].ToString();
                 Global.assignsitesdict.Add(i, asitems);

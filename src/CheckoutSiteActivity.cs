@@ -8,6 +8,7 @@ using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace TelbeRel
@@ -94,7 +95,7 @@ namespace TelbeRel
         /// <summary>
         /// Marks "TagStatus" as Completed when the site has no scan locations or the scanned count
         /// already equals the total. The work runs in the background, so a checkout tap made before
-        /// it ends reads the old status.
+        /// it ends reads the old status; a failed request shows an error.
         /// </summary>
         private void GetTagLocations()
         {
@@ -106,22 +107,32 @@ namespace TelbeRel
                 parameters["patrol_site_id"] = psid;
                 _ = Task.Run(() =>
                 {
-                    string finalUrl = Utility.GetPreferences("wsspURL") + "patrol_scan_locations";
-                    string result = Utility.RunWS(finalUrl, parameters);
-                    var jsonObjects = JsonConvert.DeserializeObject<List<JObject>>(result);
-                    // Total_Scanned is overwritten with the number of locations on every visit to
-                    // this screen.
-                    Utility.Total_Scanned = jsonObjects.Count;
-
-
-                    if(jsonObjects.Count == 0)
+                    try
                     {
-                        Utility.SetPreferences("TagStatus", "Completed");
+                        string finalUrl = Utility.GetPreferences("wsspURL") + "patrol_scan_locations";
+                        string result = Utility.RunWS(finalUrl, parameters);
+                        var jsonObjects = JsonConvert.DeserializeObject<List<JObject>>(result);
+                        // Total_Scanned is overwritten with the number of locations on every visit to
+                        // this screen.
+                        Utility.Total_Scanned = jsonObjects.Count;
+
+
+                        if(jsonObjects.Count == 0)
+                        {
+                            Utility.SetPreferences("TagStatus", "Completed");
+                        }
+
+                        if(Utility.Scanned_Count == Utility.Total_Scanned)
+                        {
+                            Utility.SetPreferences("TagStatus", "Completed");
+                        }
                     }
-
-                    if(Utility.Scanned_Count == Utility.Total_Scanned)
+                    catch (Exception)
                     {
-                        Utility.SetPreferences("TagStatus", "Completed");
+                        RunOnUiThread(() =>
+                        {
+                            ShowAlert("An error occurred, please try again later");
+                        });
                     }
                 });
             }
@@ -267,7 +278,7 @@ namespace TelbeRel
                             var position = await locator.GetPositionAsync(ts);
                             #endregion
 
-                            CheckoutSite(position.Latitude.ToString(), position.Longitude.ToString());
+                            CheckoutSite(position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture));
 
                         }
                         catch (Exception ex)

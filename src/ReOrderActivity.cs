@@ -39,8 +39,8 @@ namespace TelbeRel
             btnDone = this.FindViewById<Button>(Resource.Id.btnDone);
             btnDone.Click += btnDone_Click;
 
-            // GetCollection makes a blocking web service call on the UI thread during create,
-            // before pbLoader is found.
+            // GetCollection sends its web service call off the UI thread and fills the list
+            // once the reply is in.
             GetCollection();
             pbLoader = (ProgressBar)FindViewById(Resource.Id.pbLoader);
 
@@ -78,25 +78,44 @@ namespace TelbeRel
                     {
                         pbLoader.Visibility = Android.Views.ViewStates.Visible;
                     });
-                    Dictionary<string, string> data = new Dictionary<string, string>();
-                    data["guard_id"] = Utility.GetPreferences("supervisorID");
-                    data["patrol_site_ids"] = lstID;
+                    try
+                    {
+                        Dictionary<string, string> data = new Dictionary<string, string>();
+                        data["guard_id"] = Utility.GetPreferences("supervisorID");
+                        data["patrol_site_ids"] = lstID;
 
-                    string url = Utility.GetPreferences("wsspURL") + "sort_sites";
-                    finalResult = Utility.RunWS(url, data);
-                    var result = JsonConvert.DeserializeObject<JObject>(finalResult);
+                        string url = Utility.GetPreferences("wsspURL") + "sort_sites";
+                        finalResult = Utility.RunWS(url, data);
+                        var result = JsonConvert.DeserializeObject<JObject>(finalResult);
 
-                    // Only a "True" status closes the screen and opens the sites list. Any other
-                    // status leaves the loader showing with no message.
-                    if ((result["status"]).ToString() == "True")
+                        // Only a "True" status closes the screen and opens the sites list. Any
+                        // other status hides the loader and shows the service's message.
+                        if ((result["status"]).ToString() == "True")
+                        {
+                            RunOnUiThread(() =>
+                            {
+                                pbLoader.Visibility = Android.Views.ViewStates.Gone;
+                                Toast.MakeText(this, (result["msg"]).ToString(), ToastLength.Short).Show();
+                                lstID = "";
+                                this.Finish();
+                                this.StartActivity(typeof(PetroleumSitesActivity));
+                            });
+                        }
+                        else
+                        {
+                            RunOnUiThread(() =>
+                            {
+                                pbLoader.Visibility = Android.Views.ViewStates.Gone;
+                                Toast.MakeText(this, (result["msg"]).ToString(), ToastLength.Short).Show();
+                            });
+                        }
+                    }
+                    catch (Exception)
                     {
                         RunOnUiThread(() =>
                         {
                             pbLoader.Visibility = Android.Views.ViewStates.Gone;
-                            Toast.MakeText(this, (result["msg"]).ToString(), ToastLength.Short).Show();
-                            lstID = "";
-                            this.Finish();
-                            this.StartActivity(typeof(PetroleumSitesActivity));
+                            Toast.MakeText(this, "An error occurred, please try again later", ToastLength.Short).Show();
                         });
                     }
                 });
@@ -116,58 +135,70 @@ namespace TelbeRel
         public void GetCollection()
         {
             ResourceList = new ObservableCollection<Site_Data>();
-            try
+            // The request runs off the UI thread; the rows are added on the UI thread, after
+            // OnCreate has set the adapter over ResourceList.
+            _ = System.Threading.Tasks.Task.Run(() =>
             {
-                Dictionary<string, string> data = new Dictionary<string, string>();
-                data["guard_id"] = Utility.GetPreferences("supervisorID");
-                data["patrol_schedule_id"] = Utility.GetPreferences("petrolScheduleID");
-                string URL = Utility.GetPreferences("wsspURL") + "assigned_sites";
-                string result = Utility.RunWS(URL, data);
-                List<JObject> resultData = JsonConvert.DeserializeObject<List<JObject>>(result);
-
-                // An empty response hides Done, so an empty order can never be submitted.
-                if (resultData.Count == 0)
+                try
                 {
-                    RunOnUiThread(() =>
-                    {
-                        this.btnDone.Visibility = Android.Views.ViewStates.Gone;
-                        Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
-                    });
-                    return;
-                }
-                else
-                {
-                    int counter = 0;
-                    foreach (JObject jo in resultData)
-                    {
-                        if (string.IsNullOrEmpty((jo["checked_at"]).ToString()))
-                        {
-                            _sitedata = new Site_Data();
-                            _sitedata.siteName = (jo["site_name"]).ToString();
-                            _sitedata.patrolsiteID = (jo["patrol_site_id"]).ToString();
+                    Dictionary<string, string> data = new Dictionary<string, string>();
+                    data["guard_id"] = Utility.GetPreferences("supervisorID");
+                    data["patrol_schedule_id"] = Utility.GetPreferences("petrolScheduleID");
+                    string URL = Utility.GetPreferences("wsspURL") + "assigned_sites";
+                    string result = Utility.RunWS(URL, data);
+                    List<JObject> resultData = JsonConvert.DeserializeObject<List<JObject>>(result);
 
-                            ResourceList.Add(_sitedata);
-                        }
-                    }
-                    if (ResourceList.Count == 0)
+                    // An empty response hides Done, so an empty order can never be submitted.
+                    if (resultData.Count == 0)
                     {
                         RunOnUiThread(() =>
                         {
                             this.btnDone.Visibility = Android.Views.ViewStates.Gone;
                             Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
                         });
+                        return;
                     }
                     else
-                        this.btnDone.Visibility = Android.Views.ViewStates.Visible;
-                }
+                    {
+                        RunOnUiThread(() =>
+                        {
+                            int counter = 0;
+                            foreach (JObject jo in resultData)
+                            {
+                                if (string.IsNullOrEmpty((jo["checked_at"]).ToString()))
+                                {
+                                    _sitedata = new Site_Data();
+                                    _sitedata.siteName = (jo["site_name"]).ToString();
+                                    _sitedata.patrolsiteID = (jo["patrol_site_id"]).ToString();
 
-            }
-            catch (Exception ex)
-            {
-                // A failure leaves ResourceList empty, but Done keeps whatever visibility the
-                // layout gave it.
-                Toast.MakeText(this, ex.ToString(), ToastLength.Short).Show();
-            }
+                                    ResourceList.Add(_sitedata);
+                                }
+                            }
+                            _resourceReorderRecyclerView.GetAdapter().NotifyDataSetChanged();
+                            if (ResourceList.Count == 0)
+                            {
+                                RunOnUiThread(() =>
+                                {
+                                    this.btnDone.Visibility = Android.Views.ViewStates.Gone;
+                                    Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
+                                });
+                            }
+                            else
+                                this.btnDone.Visibility = Android.Views.ViewStates.Visible;
+                        });
+                    }
+
+                }
+                catch (Exception ex)
+                {
+                    // A failure leaves ResourceList empty, but Done keeps whatever visibility the
+                    // layout gave it.
+                    RunOnUiThread(() =>
+                    {
+                        Toast.MakeText(this, ex.ToString(), ToastLength.Short).Show();
+                    });
+                }
+            });
         }
 
     }

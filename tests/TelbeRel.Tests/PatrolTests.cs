@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace TelbeRel.Tests;
@@ -26,6 +27,12 @@ public class PatrolTests
     static string Txt(TestPhone t, string id, int row) => t.Phone.Invoke(() => (t.Phone.Find(id, row) as Android.Widget.TextView)?.Text);
 
     static bool Shown(TestPhone t, string id, int row) => t.Phone.Invoke(() => t.Phone.Find(id, row)?.Visibility == Android.Views.ViewStates.Visible);
+
+    const string Error = "An error occurred, please try again later";
+
+    /// <summary>The screen's loader gets hidden with the given toast.</summary>
+    static void Ended(TestPhone t, string loader, string toast) =>
+        Assert.True(t.WaitFor(() => !t.Shown(loader) && t.LastToast == toast), t.Screen);
 
     /// <summary>Continue on a checked-in row: the questions and their answer boxes.</summary>
     static void OpenQuestions(TestPhone t, int row, int questions)
@@ -65,6 +72,9 @@ public class PatrolTests
         On(t, "PetroleumSitesActivity");
         Assert.True(t.WaitFor(() => Names(t).Length == 4 && Names(t)[3] == "North Yard"), t.Screen);
         Assert.Equal("4", (string)Visits()[3]["site_id"]);
+        TestPhone.StopServer();
+        t.Do("click btnAssignSite");
+        Ended(t, "progress", Error);
     }
 
     [Fact]
@@ -79,6 +89,13 @@ public class PatrolTests
         Assert.Equal(new[] { "103", "101", "102" }, Visits().Select(v => (string)v["patrol_site_id"]));
         On(t, "PetroleumSitesActivity");
         Assert.True(t.WaitFor(() => Names(t).SequenceEqual(new[] { "River Depot", "Harbour Plaza", "Maple Mall" })), t.Screen);
+        TestPhone.StopServer();
+        t.Do("click btnReOrder");
+        t.Do("click btnDone");
+        Ended(t, "pbLoader", Error);
+        TestPhone.StartServer();
+        t.Do("click btnDone");                              // the list did not load: an empty order
+        Ended(t, "pbLoader", "No patrol sites to sort");
     }
 
     [Fact]
@@ -188,6 +205,7 @@ public class PatrolTests
     public void ChecksOutAfterTheTagScanAndShowsTheSiteDone()
     {
         using var t = AtSites("43.6532", "-79.3832");
+        t.Phone.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));   // decimal comma
         t.CheckIn(1);
         t.SiteMenu(1, "Guard Tour");
         Assert.True(t.WaitFor(() => t.Phone.Find("btnLayout", 0) != null), t.Screen);
@@ -203,7 +221,7 @@ public class PatrolTests
         On(t, "PetroleumSitesActivity");
         Assert.True(t.WaitFor(() => Txt(t, "tw_waiting", 1) == "Completed"), t.Screen);
         Assert.False(Shown(t, "btn_done", 1));
-        Assert.Equal(("1", "43.6532"), ((string)Visit("102")["completed"], (string)Visit("102")["checkout_lat"]));
+        Assert.Equal(("1", "43.6532", "43.6532"), ((string)Visit("102")["completed"], (string)Visit("102")["checkin_lat"], (string)Visit("102")["checkout_lat"]));
         Assert.Equal("out", t.Pref("checkinStatus"));
     }
 }

@@ -10,6 +10,7 @@ using Plugin.Geolocator.Abstractions;
 using TelbeRel.Classes.AccessSites;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace TelbeRel.Classes.ListViewButtonClick
@@ -120,7 +121,7 @@ namespace TelbeRel.Classes.ListViewButtonClick
                     parameters["guard_id"] = Utility.GetPreferences("supervisorID");
                     parameters["patrol_schedule_id"] = Utility.GetPreferences("petrolScheduleID");
                     parameters["patrol_site_id"] = psid;
-                    parameters["distance_covered"] = Utility.distance.ToString();
+                    parameters["distance_covered"] = Utility.distance.ToString(CultureInfo.InvariantCulture);
                     parameters["site_id"] = sid;
                     parameters["lat"] = lat;
                     parameters["lng"] = lng;
@@ -314,6 +315,7 @@ namespace TelbeRel.Classes.ListViewButtonClick
                         {
                             this.activity.RunOnUiThread(() =>
                             {
+                                activity.FindViewById<ProgressBar>(Resource.Id.progressbar_loading).Visibility = ViewStates.Gone;
                                 ShowAlert("An error occurred, please try again later");
                             });
                         }
@@ -363,10 +365,10 @@ namespace TelbeRel.Classes.ListViewButtonClick
                                 // Get the location
                                 Position position = await locator.GetPositionAsync(TimeSpan.FromSeconds(10));
 
-                                // Coordinates are formatted with the current culture's decimal
-                                // separator. A 10-second timeout or any other failure above lands
+                                // Coordinates are formatted with a '.' decimal separator, whatever
+                                // the culture. A 10-second timeout or any other failure above lands
                                 // in the catch below.
-                                Checkinn(position.Latitude.ToString(), position.Longitude.ToString());
+                                Checkinn(position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture));
                             }
                             catch (Exception ex)
                             {
