@@ -34,8 +34,8 @@ namespace TelbeRel
 
 
         /// <summary>
-        /// The imagestatusN fields start out empty on every create. OnBackPressed reads them to
-        /// decide which stored picture names to drop.
+        /// The imagestatusN fields start out marked for the slots that already hold a picture, so
+        /// OnBackPressed, which drops the names of unmarked slots, keeps them.
         /// </summary>
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -43,10 +43,10 @@ namespace TelbeRel
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.uploadpictures_activity);
             Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
-            imagestatus1 = "";
-            imagestatus2 = "";
-            imagestatus3 = "";
-            imagestatus4 = "";
+            imagestatus1 = string.IsNullOrEmpty(Utility.picture1Name) ? "" : "Attched";
+            imagestatus2 = string.IsNullOrEmpty(Utility.picture2Name) ? "" : "Attched";
+            imagestatus3 = string.IsNullOrEmpty(Utility.picture3Name) ? "" : "Attched";
+            imagestatus4 = string.IsNullOrEmpty(Utility.picture4Name) ? "" : "Attched";
 
             // DisplayImages runs on a pool thread. It may start before the imgViewN fields are
             // assigned below; it only touches them through RunOnUiThread, and those callbacks run
@@ -56,14 +56,14 @@ namespace TelbeRel
                 DisplayImages();
             });
 
-            // If no camera app answers ACTION_IMAGE_CAPTURE, the image views and buttons are never
-            // wired. The later image loads then have no view to draw into.
+            // The image views show the stored pictures even when no camera app answers
+            // ACTION_IMAGE_CAPTURE; only the picture buttons need one.
+            imgView1 = this.FindViewById<ImageView>(Resource.Id.imgView1);
+            imgView2 = this.FindViewById<ImageView>(Resource.Id.imgView2);
+            imgView3 = this.FindViewById<ImageView>(Resource.Id.imgView3);
+            imgView4 = this.FindViewById<ImageView>(Resource.Id.imgView4);
             if (IsThereAnAppToTakePictures())
             {
-                imgView1 = this.FindViewById<ImageView>(Resource.Id.imgView1);
-                imgView2 = this.FindViewById<ImageView>(Resource.Id.imgView2);
-                imgView3 = this.FindViewById<ImageView>(Resource.Id.imgView3);
-                imgView4 = this.FindViewById<ImageView>(Resource.Id.imgView4);
                 Button btnPicture1 = this.FindViewById<Button>(Resource.Id.btnPicture1);
                 btnPicture1.Click += BtnPicture1_Click;
 
@@ -89,8 +89,8 @@ namespace TelbeRel
             int width = 250;
             if (!string.IsNullOrEmpty(Utility.picture1Name))
             {
-                _file = new File(Utility.dir, Utility.picture1Name);
-                bitmap = BitmapHelpers.LoadAndResizeBitmap(_file.Path, width, height);
+                File file = new File(Utility.dir, Utility.picture1Name);
+                Bitmap bitmap = BitmapHelpers.LoadAndResizeBitmap(file.Path, width, height);
                 Matrix matrix = new Matrix();
                 matrix.PostRotate(90);
                 // The 320x240 crop is taken from the resized bitmap. If that bitmap is smaller
@@ -98,9 +98,8 @@ namespace TelbeRel
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, 320, 240, matrix, true);
                 if (bitmap != null)
                 {
-                    // The shared bitmap field is read when the UI callback runs, not when it is
-                    // queued. A later slot may already have replaced the field, or an earlier
-                    // callback may have set it to null.
+                    // The bitmap and file are this slot's locals: a later slot cannot change what
+                    // this callback shows, nor this reload the _file a picture button set up.
                     RunOnUiThread(() => {
                         imgView1.SetImageBitmap(bitmap);
                         bitmap = null;
@@ -110,8 +109,8 @@ namespace TelbeRel
 
             if (!string.IsNullOrEmpty(Utility.picture2Name))
             {
-                _file = new File(Utility.dir, Utility.picture2Name);
-                bitmap = BitmapHelpers.LoadAndResizeBitmap(_file.Path, width, height);
+                File file = new File(Utility.dir, Utility.picture2Name);
+                Bitmap bitmap = BitmapHelpers.LoadAndResizeBitmap(file.Path, width, height);
                 Matrix matrix = new Matrix();
                 matrix.PostRotate(90);
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, 320, 240, matrix, true);
@@ -127,8 +126,8 @@ namespace TelbeRel
 
             if (!string.IsNullOrEmpty(Utility.picture3Name))
             {
-                _file = new File(Utility.dir, Utility.picture3Name);
-                bitmap = BitmapHelpers.LoadAndResizeBitmap(_file.Path, width, height);
+                File file = new File(Utility.dir, Utility.picture3Name);
+                Bitmap bitmap = BitmapHelpers.LoadAndResizeBitmap(file.Path, width, height);
                 Matrix matrix = new Matrix();
                 matrix.PostRotate(90);
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, 320, 240, matrix, true);
@@ -145,8 +144,8 @@ namespace TelbeRel
 
             if (!string.IsNullOrEmpty(Utility.picture4Name))
             {
-                _file = new File(Utility.dir, Utility.picture4Name);
-                bitmap = BitmapHelpers.LoadAndResizeBitmap(_file.Path, width, height);
+                File file = new File(Utility.dir, Utility.picture4Name);
+                Bitmap bitmap = BitmapHelpers.LoadAndResizeBitmap(file.Path, width, height);
                 Matrix matrix = new Matrix();
                 matrix.PostRotate(90);
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, 320, 240, matrix, true);
@@ -161,9 +160,9 @@ namespace TelbeRel
             }
         }
         /// <summary>
-        /// Each picture button makes a fresh GUID file name and records it in its slot before the
-        /// camera opens. The slot number is used as the request code, which OnActivityResult
-        /// switches on.
+        /// Each picture button makes a fresh GUID file name for the camera; OnActivityResult
+        /// records it in the slot once the picture is there, so a cancelled retake keeps the old
+        /// one. The slot number is used as the request code, which OnActivityResult switches on.
         /// </summary>
         private void BtnPicture4_Click(object sender, EventArgs e)
         {
@@ -173,8 +172,7 @@ namespace TelbeRel
                 // picture.
                 Utility.SetPreferences("ImageMode", "");
                 Intent intent = new Intent(MediaStore.ActionImageCapture);
-                Utility.picture4Name = string.Format("photo_{0}.jpg", System.Guid.NewGuid());
-                _file = new File(Utility.dir, Utility.picture4Name);
+                _file = new File(Utility.dir, string.Format("photo_{0}.jpg", System.Guid.NewGuid()));
                 // The camera app writes the full-size JPEG to this FileProvider URI. The authority
                 // must match the provider declared as the package name plus ".fileprovider".
                 intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".fileprovider", _file));
@@ -192,8 +190,7 @@ namespace TelbeRel
             {
                 Utility.SetPreferences("ImageMode", "");
                 Intent intent = new Intent(MediaStore.ActionImageCapture);
-                Utility.picture3Name = string.Format("photo_{0}.jpg", System.Guid.NewGuid());
-                _file = new File(Utility.dir, Utility.picture3Name);
+                _file = new File(Utility.dir, string.Format("photo_{0}.jpg", System.Guid.NewGuid()));
                 intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".fileprovider", _file));
                 StartActivityForResult(intent, 3);
             }
@@ -210,8 +207,7 @@ namespace TelbeRel
             {
                 Utility.SetPreferences("ImageMode", "");
                 Intent intent = new Intent(MediaStore.ActionImageCapture);
-                Utility.picture2Name = string.Format("photo_{0}.jpg", System.Guid.NewGuid());
-                _file = new File(Utility.dir, Utility.picture2Name);
+                _file = new File(Utility.dir, string.Format("photo_{0}.jpg", System.Guid.NewGuid()));
                 intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".fileprovider", _file));
                 StartActivityForResult(intent, 2);
             }
@@ -229,8 +225,7 @@ namespace TelbeRel
             {
                 Utility.SetPreferences("ImageMode", "");
                 Intent intent = new Intent(MediaStore.ActionImageCapture);
-                Utility.picture1Name = string.Format("photo_{0}.jpg", System.Guid.NewGuid());
-                _file = new File(Utility.dir, Utility.picture1Name);
+                _file = new File(Utility.dir, string.Format("photo_{0}.jpg", System.Guid.NewGuid()));
                 intent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(Application.Context, Application.Context.PackageName + ".fileprovider", _file));
                 StartActivityForResult(intent, 1);
             }
@@ -256,8 +251,8 @@ namespace TelbeRel
                 this.SendBroadcast(mediaScanIntent);
                 int height = 250;
                 int width = 250;
-                // The bitmap is null when the camera wrote no file, so the slot stays unattached.
-                // Any exception here is swallowed.
+                // The bitmap is null when the camera wrote no file, so the slot keeps what it had.
+                // An exception here (no file asked for, a failed decode) is shown to the user.
                 bitmap = BitmapHelpers.LoadAndResizeBitmap(_file.Path);
                 switch (requestCode)
                 {
@@ -265,6 +260,7 @@ namespace TelbeRel
                         if (bitmap != null)
                         {
                             imgView1.SetImageBitmap(bitmap);
+                            Utility.picture1Name = _file.Name;
                             // Any non-empty status marks the slot as kept when back is pressed.
                             // The exact text is never compared.
                             imagestatus1 = "Attched";
@@ -286,6 +282,7 @@ namespace TelbeRel
                         if (bitmap != null)
                         {
                             imgView2.SetImageBitmap(bitmap);
+                            Utility.picture2Name = _file.Name;
                             imagestatus2 = "Attched";
                             if (!string.IsNullOrEmpty(Utility.GetPreferences("ImageMode")))
                             {
@@ -304,6 +301,7 @@ namespace TelbeRel
                         if (bitmap != null)
                         {
                             imgView3.SetImageBitmap(bitmap);
+                            Utility.picture3Name = _file.Name;
                             imagestatus3 = "Attched";
                             if (!string.IsNullOrEmpty(Utility.GetPreferences("ImageMode")))
                             {
@@ -321,6 +319,7 @@ namespace TelbeRel
                         if (bitmap != null)
                         {
                             imgView4.SetImageBitmap(bitmap);
+                            Utility.picture4Name = _file.Name;
                             imagestatus4 = "Attched";
                             if (!string.IsNullOrEmpty(Utility.GetPreferences("ImageMode")))
                             {
@@ -341,6 +340,7 @@ namespace TelbeRel
             }
             catch (Exception)
             {
+                Toast.MakeText(this, "An error occurred while attaching the picture. Please try again later!", ToastLength.Short).Show();
             }
 
         }

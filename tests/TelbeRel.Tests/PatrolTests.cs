@@ -142,6 +142,13 @@ public class PatrolTests
         }
         Assert.Matches("imgView1 \\[bitmap(.|\\n)*imgView2 \\[bitmap", t.Screen);
         Assert.DoesNotContain("imgView3 [bitmap", t.Screen);
+        t.Do("click btnPicture1");
+        t.Do("back");                                       // a retake left in the camera
+        t.Do("back");
+        // Opened again while the UI thread is busy: each slot shows its own picture, and both are kept.
+        t.Phone.Invoke(() => t.Phone.Find("btnAttachPictures").PerformClick());
+        t.Phone.Post(() => Thread.Sleep(500));
+        Assert.Matches("imgView1 \\[bitmap(.|\\n)*imgView2 \\[bitmap", t.Do("show"));
         t.Do("back");
         t.Do("click btnSubmit");
         Assert.True(t.Toasted("Answers saved successfully"));
@@ -150,6 +157,7 @@ public class PatrolTests
         var answers = (JArray)Visit("101")["answers"];
         Assert.Equal(new[] { "All locked", "None" }, answers.Select(a => (string)a["answer"]));
         Assert.Matches(@"^photo_[0-9a-f-]+\.jpg,photo_[0-9a-f-]+\.jpg$", (string)answers[1]["photos"]);
+        Assert.All(((string)answers[1]["photos"]).Split(','), p => Assert.True(File.Exists(Path.Combine(t.PersonalFolder, "../Pictures/lorbevel", p))));
     }
 
     [Fact]
