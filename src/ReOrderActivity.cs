@@ -177,11 +177,8 @@ namespace TelbeRel
                             _resourceReorderRecyclerView.GetAdapter().NotifyDataSetChanged();
                             if (ResourceList.Count == 0)
                             {
-                                RunOnUiThread(() =>
-                                {
-                                    this.btnDone.Visibility = Android.Views.ViewStates.Gone;
-                                    Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
-                                });
+                                this.btnDone.Visibility = Android.Views.ViewStates.Gone;
+                                Toast.MakeText(this, "No Record Found", ToastLength.Short).Show();
                             }
                             else
                                 this.btnDone.Visibility = Android.Views.ViewStates.Visible;
