@@ -66,7 +66,7 @@ public class DashboardTests
         Assert.Equal("MileageActivity", t.TopName);
         t.Do("back");
         // A phone whose language writes decimals with a comma still sends them with a dot.
-        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        TestPhone.CommaDecimals();
         t.ClockIn();
         Assert.True(t.Toasted("Clocked in successfully"));
         Assert.Equal("1|Harbour Plaza", t.Pref("siteID") + "|" + t.Pref("siteName"));

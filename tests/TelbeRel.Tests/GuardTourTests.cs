@@ -1,4 +1,3 @@
-using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace TelbeRel.Tests;
@@ -48,7 +47,7 @@ public class GuardTourTests
     public void ValidTagIsMarkedScannedAndTheLastCompletesTheTour()
     {
         using var t = OpenTour();
-        t.Phone.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));   // decimal comma
+        TestPhone.CommaDecimals();
         Scan(t, 0, "GT-1001");
         Assert.Equal("Your location scan was successful", t.Text("lblResult"));
         Assert.True(t.Shown("imgGreenTick"));

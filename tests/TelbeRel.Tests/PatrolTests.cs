@@ -1,4 +1,3 @@
-using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 namespace TelbeRel.Tests;
@@ -213,7 +212,7 @@ public class PatrolTests
     public void ChecksOutAfterTheTagScanAndShowsTheSiteDone()
     {
         using var t = AtSites("43.6532", "-79.3832");
-        t.Phone.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));   // decimal comma
+        TestPhone.CommaDecimals();
         t.CheckIn(1);
         t.SiteMenu(1, "Guard Tour");
         Assert.True(t.WaitFor(() => t.Phone.Find("btnLayout", 0) != null), t.Screen);

@@ -95,7 +95,7 @@ public class ServiceTests
         t.Do("battery 57");
         BootWithListener(t);
         // A phone whose language writes decimals with a comma.
-        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        TestPhone.CommaDecimals();
         // No location known yet: the app waits for the first fix.
         Request("2026-01-01 10:00:00");
         t.Do("wait 3");
@@ -128,7 +128,7 @@ public class ServiceTests
         t.LogIn();
         t.ClockIn();
         // A phone whose language writes decimals with a comma.
-        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        TestPhone.CommaDecimals();
         t.Do("geofence exit 43.65 -79.40");
         Assert.True(t.WaitFor(() => t.Pref("geofence") == "exit"), t.Screen);
         Assert.Contains(t.Phone.Notifications, n => n.EndsWith("SHIFT TIMER STOPPED, Jobsite location changed, Go back to your site"));

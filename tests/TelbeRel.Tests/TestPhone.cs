@@ -46,6 +46,9 @@ public sealed class TestPhone : IDisposable
         server.StartAsync().Wait();
     }
 
+    /// <summary>Every thread of the app, the phone's UI thread included, writes decimals with a comma (until Dispose).</summary>
+    public static void CommaDecimals() => System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+
     /// <summary>The app's process-wide state, as a new process would have it.</summary>
     static void ResetApp()
     {
